@@ -311,7 +311,7 @@ namespace photoMan.Pages
                             "Print/OrderDocument.xaml", item, listBorroDetail, new OrderDocumentRenderer());
 
                             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle, new DoPrintMethod(DoPrint),
-                                                                               pdlg, doc.DocumentPaginator);
+                                                                               pdlg, ((IDocumentPaginatorSource)doc).DocumentPaginator);
                         }));
                     }
                 }

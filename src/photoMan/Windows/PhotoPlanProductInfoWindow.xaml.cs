@@ -8,8 +8,6 @@ using System.Windows.Input;
 using DataHelper;
 using photoMan.Common;
 using System.Configuration;
-using photoMan.AllServiceAPIConsole;
-using photoMan.CustomException;
 
 namespace photoMan.Windows
 {

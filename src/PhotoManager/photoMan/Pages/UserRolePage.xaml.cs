@@ -191,7 +191,7 @@ namespace photoMan.Pages
                         TreeItemQX treeItem = new TreeItemQX();
                         treeItem.Label = role.RoleName;
                         treeItem.parent = root;
-                        treeItem.Id = role.RoleCode.ToString();
+                        treeItem.Id = role.RoleCode.ToString("D10");
                         root.children.Add(treeItem);
                     }
                 }
@@ -218,7 +218,7 @@ namespace photoMan.Pages
                         TreeItemQX treeItem = new TreeItemQX();
                         treeItem.Label = role.RoleName;
                         treeItem.parent = root;
-                        treeItem.Id = role.RoleCode.ToString();
+                        treeItem.Id = role.RoleCode.ToString("D10");
                         root.children.Add(treeItem);
                     }
                 }

@@ -43,6 +43,7 @@ namespace photoMan.Pages
             MainWindow.LoadingData(delegate 
             {
                 string url = ConfigurationManager.AppSettings["GetChannel"];
+                ChannelRecevieModel = wsbll.GetChannelInfo(url, "");
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate
                 { 
                 }));

@@ -7,13 +7,11 @@ using photoModel;
 using photoBLL;
 using ProductInfoBll;
 using Microsoft.Win32;
-using photoMan.Enums;
 using System.Data;
 using System.Configuration;
 using DataHelper;
 using photoMan.Controls;
 using System.Threading;
-using photoMan.Comm;
 using Smith.WPF.HtmlEditor;
 
 namespace photoMan.Windows

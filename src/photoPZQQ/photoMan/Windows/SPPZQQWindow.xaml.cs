@@ -9,7 +9,6 @@ using System.Windows.Input;
 using photoModel;
 using photoBLL;
 using System.Windows.Threading;
-using photoMan.NPOIManagement;
 using System.Data;
 using System.Configuration;
 

@@ -7,7 +7,6 @@ using photoModel;
 using DataHelper;
 using System.Data.SqlClient;
 using System;
-using Loya.PosCustomController;
 namespace photoMan.Pages
 {
     /// <summary>

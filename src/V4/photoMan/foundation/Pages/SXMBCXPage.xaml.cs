@@ -4,7 +4,6 @@ using photoBLL;
 using photoModel;
 using DataHelper;
 using System.Data.SqlClient;
-using Loya.PosCustomController;
 namespace photoMan.Pages
 {
     public partial class SXMBCXPage : Page

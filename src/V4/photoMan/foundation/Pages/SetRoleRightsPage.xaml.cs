@@ -10,7 +10,6 @@ using photoMan.Windows;
 using ProductInfoBll;
 using DataHelper;
 using System.Windows.Forms;
-using Loya.PosCustomController;
 using System;
 namespace photoMan.Pages
 {
@@ -75,7 +74,7 @@ namespace photoMan.Pages
                         TreeItemQX rootChildrenTreeItem = new TreeItemQX();
                         rootChildrenTreeItem.Label = role.RoleName;   //角色名称 
                         rootChildrenTreeItem.parent = rootRole;
-                        rootChildrenTreeItem.Id = role.RoleCode.ToString();
+                        rootChildrenTreeItem.Id = role.RoleCode.ToString("D10");
                         if (!hasrole)
                         {
                             rootChildrenTreeItem.IsChecked = true;
@@ -109,7 +108,7 @@ namespace photoMan.Pages
                         TreeItemQX rootChildrenTreeItem = new TreeItemQX();
                         rootChildrenTreeItem.Label = role.RoleName;   //角色名称 
                         rootChildrenTreeItem.parent = rootRole;
-                        rootChildrenTreeItem.Id = role.RoleCode.ToString();
+                        rootChildrenTreeItem.Id = role.RoleCode.ToString("D10");
                         if (!hasrole)
                         {
                             rootChildrenTreeItem.IsChecked = true;

@@ -140,6 +140,7 @@ namespace photoMan.Pages
             string postIp = ConfigurationManager.AppSettings["GetChannel"];
             MainWindow.LoadingData(delegate(object obj, EventArgs args)
             {
+                ChannelRecevieModel = wsbll.GetChannelInfo(postIp, "");
                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Threading.ThreadStart(() =>
                     {
                         cmbChannel.ItemsSource = ChannelRecevieModel.data;
