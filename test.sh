@@ -52,7 +52,7 @@ if ! /usr/bin/python3 -c "import pyftpdlib" 2> /dev/null; then
     log "installing python3-pyftpdlib"
     as_root env DEBIAN_FRONTEND=noninteractive apt-get install -y -qq python3-pyftpdlib > /dev/null || fail "cannot install python3-pyftpdlib"
 fi
-mkdir -p "$WORK/ftp"
+mkdir -p "$WORK/ftp/catalog"
 /usr/bin/python3 -m pyftpdlib -i 127.0.0.1 -p 2121 -w -u photo -P photo -d "$WORK/ftp" > "$WORK/ftp.log" 2>&1 &
 PIDS="$PIDS $!"
 

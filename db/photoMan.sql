@@ -83,7 +83,7 @@ create table photo_plan (
     photodate       timestamp,
     deliverydate    timestamp,
     returndate      timestamp,
-    remarks         varchar(500),
+    remarks         text,
     iseffective     varchar(2) not null default '1',
     watermark       varchar(100),
     createuser      varchar(50),
@@ -130,9 +130,9 @@ create table photo_goods (
     specialcountername  varchar(100),
     level               varchar(20),
     onlinegoodsid       int,
-    goodsremark         varchar(500),
+    goodsremark         text,
     goodsstatus         varchar(2) not null default '1',
-    shortdescription    varchar(500),
+    shortdescription    text,
     longdescription     text,
     sellchannelcategory text,
     usercode            varchar(50),
@@ -149,7 +149,7 @@ create table borrow (
     photodate    varchar(30),
     deliverytime varchar(30),
     alsotime     varchar(30),
-    detialremark varchar(500),
+    detialremark text,
     createuser   varchar(50),
     createtime   varchar(30)
 );
@@ -159,7 +159,7 @@ create table borrow_details (
     borrowid        varchar(30) not null,
     productid       int not null,
     borrowstatues   varchar(20),
-    giveuptakephoto varchar(500),
+    giveuptakephoto text,
     primary key (borrowid, productid)
 );
 
@@ -180,7 +180,7 @@ create table pad_borrow (
     operater           varchar(50)
 );
 
--- 商品图片（source 为 photo 的是精包装图片）
+-- 商品图片
 create table pictures (
     id              serial primary key,
     productid       varchar(30) not null,
@@ -198,8 +198,8 @@ create table pictures (
     ismaster        varchar(2),
     ismodlepic      varchar(2),
     isthumbnail     varchar(2),
-    width           varchar(10),
-    height          varchar(10),
+    width           varchar(30),
+    height          varchar(30),
     source          varchar(20)
 );
 

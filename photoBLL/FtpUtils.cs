@@ -12,11 +12,11 @@ namespace photoBLL
     {
         /// <summary>
         /// 上传文件到目录（目录不存在时创建）。
-        /// newFileName 传入不带扩展名的文件名（空则用原文件名），subFolder 不为空时作为文件名前缀；返回上传后的文件名
+        /// newFileName 传入文件名前缀（加上时间以免重名；空则用原文件名），subFolder 不为空时作为文件名前缀；返回上传后的文件名
         /// </summary>
         public static bool UpLoadFileFtp(string ftpDirUrl, string userName, string password, string subFolder, string localFile, ref string newFileName)
         {
-            string name = string.IsNullOrEmpty(newFileName) ? Path.GetFileNameWithoutExtension(localFile) : newFileName;
+            string name = string.IsNullOrEmpty(newFileName) ? Path.GetFileNameWithoutExtension(localFile) : newFileName + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff");
             if (!string.IsNullOrEmpty(subFolder))
             {
                 name = subFolder + "_" + name;

@@ -146,15 +146,15 @@ namespace photoBLL
         }
 
         /// <summary>
-        /// 删除拍照商品（ids 形如 '1','2'），在线商品（id 以逗号分隔）退回在线计划
+        /// 删除拍照商品及其借货明细（ids 形如 '1','2'），在线商品（id 以逗号分隔）退回在线计划
         /// </summary>
         public int DeteteGoodsByListID(string quotedIds, string onLineGoodsIds)
         {
             int[] ids = ToIds(quotedIds);
             int[] onLineIds = ToIds(onLineGoodsIds);
             return PgHelper.ExecuteSqlTran(
-                new List<string>() { "update online_goods set joinmen = null where goodsid = any(@p0)", "delete from photo_goods where id = any(@p0)" },
-                new List<object[]>() { new object[] { onLineIds }, new object[] { ids } });
+                new List<string>() { "update online_goods set joinmen = null where goodsid = any(@p0)", "delete from borrow_details where productid = any(@p0)", "delete from photo_goods where id = any(@p0)" },
+                new List<object[]>() { new object[] { onLineIds }, new object[] { ids }, new object[] { ids } });
         }
 
         private int[] ToIds(string ids)

@@ -13,7 +13,7 @@ namespace photoBLL
         /// <summary>
         /// 按条件查询有效的拍照计划
         /// </summary>
-        internal List<PhotoPlan> SelectPlan(string where, params object[] args)
+        private List<PhotoPlan> SelectPlan(string where, params object[] args)
         {
             DataTable dt = PgHelper.ExecuteDataTable(
                 "select photoplanid, photoplantheme, shopid, shopname, photocenterid, photocentername,"
@@ -64,9 +64,12 @@ namespace photoBLL
             return SelectPlan("shopid = @p0", shopId);
         }
 
+        /// <summary>
+        /// 拍照中心的计划
+        /// </summary>
         public List<PhotoPlan> GetlistPhotoPlanByStoreCode(string photoCenterId)
         {
-            return GetPhotoPlanListByShopID(photoCenterId);
+            return SelectPlan("photocenterid = @p0", photoCenterId);
         }
 
         public int CreatPhotoPlan(PhotoPlan plan)
@@ -88,7 +91,7 @@ namespace photoBLL
         }
 
         /// <summary>
-        /// 删除计划及其拍照商品，商品退回在线计划
+        /// 删除计划及其拍照商品、借货明细，商品退回在线计划
         /// </summary>
         public int DeletePhotoPlan(string photoPlanId)
         {
@@ -97,10 +100,11 @@ namespace photoBLL
                 new List<string>()
                 {
                     "update online_goods set joinmen = null where goodsid in (select onlinegoodsid from photo_goods where photoplanid = @p0::int)",
+                    "delete from borrow_details where productid in (select id from photo_goods where photoplanid = @p0::int)",
                     "delete from photo_goods where photoplanid = @p0::int",
                     "delete from photo_plan where photoplanid = @p0::int"
                 },
-                new List<object[]>() { args, args, args });
+                new List<object[]>() { args, args, args, args });
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace ProductInfoBll
         /// </summary>
         public List<PhotoPlan> GetPhotoPlan(string photoCenterId)
         {
-            return new PhotoPlanBLL().SelectPlan("photocenterid = @p0", photoCenterId);
+            return new PhotoPlanBLL().GetlistPhotoPlanByStoreCode(photoCenterId);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the third-party date-time picker Loya.Dameer.Dameer, which no registry serves.
-// It offers only the member photoMan uses: Value (DateTime?), edited as "yyyy/MM/dd HH:mm:ss" text.
+// It offers only the member photoMan uses: Value (DateTime?, now at start), edited as "yyyy/MM/dd HH:mm:ss" text.
 using System;
 using System.Globalization;
 using System.Windows.Controls;
@@ -14,6 +14,7 @@ namespace Loya.Dameer
         public Dameer()
         {
             Content = textBox;
+            Value = DateTime.Now;
         }
 
         public DateTime? Value

@@ -336,7 +336,7 @@ namespace photoMan.Pages
             if (dataGrid1.SelectedItems.Count > 0)
             {
                 GoodsRecevieServiceModel gsm = dataGrid1.SelectedItem as GoodsRecevieServiceModel;
-                LoadingResourcesName("\"grsm.product_sid\":\"" + gsm.product_sid + "\"");
+                LoadingResourcesName("\"spuCode\":\"" + gsm.product_sid + "\"");
             }
             else
             {
@@ -394,7 +394,7 @@ namespace photoMan.Pages
                     LoadingGoodsAtrribute(Convert.ToInt64(sid));
                 }               
                 treeItem.children.Add(tfc);
-                GetProCataGory(tfc, tt.code);
+                GetProCataGory(tfc, tt.code, sid);
             }
         }
 
@@ -750,6 +750,7 @@ namespace photoMan.Pages
                     var sendGrs = dataGrid1.SelectedItem as GoodsRecevieServiceModel;
                     string ip = ConfigurationManager.AppSettings["GetGoodsAtrribute"];
                     listAtrribute = wsbll.GetShowClassAtrributeInfo(ip, "\"shoProCode\":" + sendGrs.shoProCode);
+                    listAtrribute = listAtrribute?.Where(t => listshowClassModel.Any(c => c.code == t.propsSid)).ToList();
                     if (listAtrribute != null && listAtrribute.Count > 0)
                     {
                         foreach (var item in listAtrribute)

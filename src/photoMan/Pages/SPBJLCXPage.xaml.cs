@@ -32,7 +32,7 @@ namespace photoMan.Pages
         {
             InitializeComponent();
             //初值
-            StartDate.Value = Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd 00:00:00  tt"));
+            StartDate.Value = Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd 00:00:00"));
             ////获取ftp地址
             GetFtpInfo();
         }

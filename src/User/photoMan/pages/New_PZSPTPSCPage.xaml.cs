@@ -952,9 +952,9 @@ namespace photoMan.Pages
                             p.PhotoName = file.Name;
                             p.PhotoType = extension;
                             string dt = DateTime.Now.ToString("yyyyMMdd");
-                            p.PictureLocation = dt + "/" + str[0] + "_" + str[1];
+                            p.PictureLocation = "catalog/" + dt + "/" + str[0] + "_" + str[1];
                             //把大图的地址以及小图的地址存入数据库
-                            p.LogicalAddress = dt + "/" + str[0] + "_" + str[1] + "/" + file.Name;
+                            p.LogicalAddress = "catalog/" + dt + "/" + str[0] + "_" + str[1] + "/" + file.Name;
                             string Date = DateTime.Now.ToString("yyyy/MM/dd");
                             p.UploadDate = Date;
                             string time = DateTime.Now.ToString("yyyy/MM/dd hh:mm");

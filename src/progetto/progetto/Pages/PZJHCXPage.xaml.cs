@@ -29,7 +29,7 @@ namespace photoMan.Pages
         {
             this.InitializeComponent();
             GetStoreData();
-            StartDate.Value = Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd 00:00:00  tt"));
+            StartDate.Value = Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd 00:00:00"));
         }
 
         /// <summary>
