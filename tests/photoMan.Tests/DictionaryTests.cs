@@ -56,7 +56,7 @@ namespace photoMan.Tests
             ChannelRecevieServiceModel channels = wsbll.GetChannelInfo(ConfigurationManager.AppSettings["GetChannel"], "");
 
             Assert.Equal(3, channels.data.Count);
-            ChannelItem channel = Assert.Single(channels.data.Where(t => t.name == "天猫旗舰店"));
+            ChannelItem channel = Assert.Single(channels.data, t => t.name == "天猫旗舰店");
             Assert.Equal("2", channel.sid);
         }
 
@@ -116,7 +116,7 @@ namespace photoMan.Tests
             foreach (ChannelItem channel in wsbll.GetChannelInfo(ConfigurationManager.AppSettings["GetChannel"], "").data)
             {
                 List<ShowClassServiceModel> shown = wsbll.GetShowClassInfo(ConfigurationManager.AppSettings["GetShowClass"], "\"channelSid\":" + channel.sid);
-                Assert.NotEmpty(shown.Where(t => t.parentCode == "0"));
+                Assert.Contains(shown, t => t.parentCode == "0");
                 Assert.Equal(shown.Count, Reached(shown.Select(t => (t.code, t.parentCode)).ToList()));
             }
         }
