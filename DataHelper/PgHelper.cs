@@ -11,7 +11,7 @@ namespace DataHelper
     /// </summary>
     public static class PgHelper
     {
-        public static string ConnectionString
+        private static string ConnectionString
         {
             get { return ConfigurationManager.ConnectionStrings["photoMan"].ConnectionString; }
         }
