@@ -281,3 +281,12 @@ insert into users values ('admin', '系统管理员', md5('admin'));
 insert into user_role values ('admin', 1, '0');
 
 insert into pic_size values (800, 800), (400, 400), (160, 160);
+
+-- 拍照室 1007（王府井拍照室），admin 在其中；一个在线计划，商品与商品服务中的相同
+insert into photo_center values ('1007', '王府井拍照室');
+insert into user_photo_center values ('admin', '1007');
+insert into online_plan (on_line_name, photocenterid) values ('王府井拍照室在线计划', '1007');
+insert into online_goods (on_line_id, productsid, productname, colorcode, colorcodename, brandname, modelcode) values
+    (1, '100001', '印花雪纺连衣裙', '01', '红色', 'Vero Moda', 'VM2401'),
+    (1, '100002', '修身免烫衬衫', '01', '白色', '杰克琼斯 JACK&JONES', 'JJ2402'),
+    (1, '100004', '真皮尖头高跟鞋', '01', '黑色', '百丽 BeLLE', 'BL2404');

@@ -173,8 +173,8 @@ namespace photoBLL
         public int MarkProductStatus(ModGoods goods, string status, int flag)
         {
             return PgHelper.ExecuteNonQuery(
-                "update photo_goods set goodsstatus = @p1, shortdescription = @p2, longdescription = @p3, usercode = @p4, sellchannelcategory = @p5, edittime = now() where id = @p0::int",
-                goods.id, status, goods.ShortDescription, goods.LongDescription, goods.userCode, goods.SellChannelCategory);
+                "update photo_goods set goodsstatus = @p1, shortdescription = @p2, longdescription = @p3, usercode = @p4, sellchannelcategory = @p5, edittime = @p6 where id = @p0::int",
+                goods.id, status, goods.ShortDescription, goods.LongDescription, goods.userCode, goods.SellChannelCategory, DateTime.Now);
         }
 
         public int MarkProductStatus(string productCode, string status, string colorCode)

@@ -229,6 +229,11 @@ namespace photoMan
             P6_04_02.Visibility = System.Windows.Visibility.Collapsed;
             P6_04_03.Visibility = System.Windows.Visibility.Collapsed;
             P7.Visibility = System.Windows.Visibility.Collapsed;
+            P7_01.Visibility = System.Windows.Visibility.Collapsed;
+            P7_02.Visibility = System.Windows.Visibility.Collapsed;
+            P7_03.Visibility = System.Windows.Visibility.Collapsed;
+            P7_04.Visibility = System.Windows.Visibility.Collapsed;
+            P7_05.Visibility = System.Windows.Visibility.Collapsed;
             
         }
 

@@ -54,7 +54,8 @@ static class Program
             .Select(g => db.attributeGroups.FirstOrDefault(x => x.code == g)).Where(g => g != null).ToList(),
         ["/channel/GetChannelInfo"] = r => new
         {
-            data = db.channels.Where(ch => S(r, "spuCode") is not string sid || db.products.Any(p => p.product_sid == sid && p.channels.Contains(ch.sid)))
+            data = db.channels.Where(ch => S(r, "spuCode") is not string sid || db.products.Any(p => p.product_sid == sid
+                && (p.channels.Contains(ch.sid) || p.categories.Any(c => Cat(c.categoryCode).ch == ch))))
                 .Select(ch => new { ch.sid, ch.code, ch.name }).ToList()
         },
         ["/channel/GetShowClassInfo"] = r => db.channels.Where(ch => S(r, "channelSid") is not string s || s == ch.sid || s == ch.code)
@@ -208,7 +209,6 @@ static class Program
             string sid = S(i, "product_sid"), color = S(i, "colorCode"), state = S(i, "shelvesState");
             var p = Find(sid, color);
             if (p == null) msgs.Add($"商品{sid}-{color}不存在");
-            else if (state == "0") p.sellingStatus = Status[2];
             else if (state != "1") msgs.Add($"商品{sid}-{color}上下架状态{state}无效");
             else if (p.categories.Count == 0) msgs.Add($"商品{sid}-{color}无展示分类，不能上架");
             else p.sellingStatus = Status[1];

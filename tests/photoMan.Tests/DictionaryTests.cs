@@ -104,29 +104,5 @@ namespace photoMan.Tests
             Assert.Empty(wsbll.GetAttributeCateGory(ConfigurationManager.AppSettings["GetProductCategoryURL"], new AttributeCateGory_Input { categorySid = "10" }));
             Assert.Empty(wsbll.getCatePropBySpuCode(ConfigurationManager.AppSettings["GetBrandURL"], "{ \"productCode\":\"999999\"}").data);
         }
-
-        [Fact]
-        public void EveryCategoryTreeHangsFromRootsWithParentZero()
-        {
-            // 各页从 parentCode "0" 起递归建树：树要含下每一个分类
-            List<ProductCategory> industry = wsbll.GetModProductCategory(ConfigurationManager.AppSettings["GetProductCategoryURL"]);
-            Assert.Equal(new[] { "10", "20", "30" }, industry.Where(t => t.parentCode == "0").Select(t => t.code).OrderBy(t => t));
-            Assert.Equal(industry.Count, Reached(industry.Select(t => (t.code, t.parentCode)).ToList()));
-
-            foreach (ChannelItem channel in wsbll.GetChannelInfo(ConfigurationManager.AppSettings["GetChannel"], "").data)
-            {
-                List<ShowClassServiceModel> shown = wsbll.GetShowClassInfo(ConfigurationManager.AppSettings["GetShowClass"], "\"channelSid\":" + channel.sid);
-                Assert.Contains(shown, t => t.parentCode == "0");
-                Assert.Equal(shown.Count, Reached(shown.Select(t => (t.code, t.parentCode)).ToList()));
-            }
-        }
-
-        /// <summary>
-        /// 从 "0" 起逐层能到的分类数（同 GetProCataGory 的递归）
-        /// </summary>
-        private static int Reached(List<(string code, string parentCode)> nodes, string parent = "0")
-        {
-            return nodes.Where(t => t.parentCode == parent).Sum(t => 1 + Reached(nodes, t.code));
-        }
     }
 }

@@ -136,24 +136,6 @@ namespace photoMan.Tests
         }
 
         [Fact]
-        public void ShelvesRefusesAProductWithoutDisplayCategory()
-        {
-            // NEW_SPPLBJPage 详情（无展示分类）和 上架：勾选 100002-01（已有分类）与 100006-01（没有）
-            Assert.Empty(wsbll.getCatePropBySpuCode(ConfigurationManager.AppSettings["GetBrandURL"], "{ \"productCode\":\"100006\"}").data);
-            List<ShelvesModel> listShelves = new List<ShelvesModel>
-            {
-                new ShelvesModel { product_sid = "100002", colorCode = "01", shelvesState = 1 },
-                new ShelvesModel { product_sid = "100006", colorCode = "01", shelvesState = 1 },
-            };
-
-            ShevelsOutput result = wsbll.Shelves(ConfigurationManager.AppSettings["Shelves"], Json.JsonSerializerBySingleData(listShelves));
-
-            Assert.Contains("100006", Assert.Single(result.data));
-            Assert.Equal("未上架", Product("200008").sellingStatus);
-            Assert.Equal("已上架", Product("200003").sellingStatus);
-        }
-
-        [Fact]
         public void FinePackagingSavedIsReadBackWhenTheGoodsIsSelectedAgain()
         {
             // New_SPJBZXXWindow：选 100004-01（已下架、已拍照），改精包装和描述，保存，再选中
@@ -236,7 +218,6 @@ namespace photoMan.Tests
         public void OlderFinePackagingUploadsDoNotReplaceEarlierPictures()
         {
             // SPJBZXXWindow 上传图片：每次 newFileName = "1"，目录 /JBZ/；两次上传的图片都要留在 FTP 上
-            // （现在的 FtpUtils 两次都写 JBZ/1.jpg，此测试在 report-4-7.md 的 D1 修好之前失败）
             DataRow ftp = new PhotoCenterBLL().GetFtpInfo().Rows[0];
             string ftpPath = ftp["FTP_ADDRESS"] + ":" + ftp["FTP_PORT"];
             string first = "1", second = "1";

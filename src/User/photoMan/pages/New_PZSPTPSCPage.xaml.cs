@@ -698,13 +698,14 @@ namespace photoMan.Pages
 
                         uploadState(true);
 
-                        foreach (ProductForPhoto item in listProForPicModel1)
+                        foreach (PictureUpload PU in productList)
                         {
-                            foreach (PictureUpload PU in productList)
+                            foreach (ProductForPhoto item in listProForPicModel1)
                             {
                                 if (PU.productInfo.product_sid.Equals(item.productCode) && PU.productInfo.colorCode.Equals(item.colorCode))
                                 {
                                     PU.productInfo.IsUpload = "成功";
+                                    break;
                                 }else
                                 { 
                                     PU.productInfo.IsUpload = "失败";

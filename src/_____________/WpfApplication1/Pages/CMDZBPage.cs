@@ -101,6 +101,8 @@ namespace photoMan.Pages
         }
         private void SetValue()
         {
+            CurrentBrandAndClass = string.Empty;
+            TIQ = null;
             if (reSizeImg.data.Count > 0)
             {
                 tree_cataGoryAtrrbutie.children.Clear();

@@ -58,6 +58,7 @@ namespace photoMan.Common
             set
             {
                 _isChecked = value;
+                this.OnPropertyChanged("IsChecked");
             }
         }
 
