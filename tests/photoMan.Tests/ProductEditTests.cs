@@ -16,7 +16,7 @@ namespace photoMan.Tests
     /// 商品编辑、精包装、上架
     /// （SPBJXXLRPage、NEW_SPPLBJPage、New_SPJBZXXWindow、SPJBZXXWindow、SPBJLCXPage 的调用）
     /// 商品服务替身的状态在一次运行中保留：本文件改动的商品是 100003-01、100004-02（编辑、上架）、
-    /// 100004-01、100006-01（精包装，测完还原或每次写新值），上架只用已上架的 100002-01 和不能上架的 100006-01。
+    /// 100004-01、100006-01（精包装，测完还原或每次写新值）。
     /// </summary>
     public class ProductEditTests
     {
