@@ -1,6 +1,9 @@
 -- photoMan 本地数据库（PostgreSQL）：表结构与启动所需的初始数据
 -- 载入：psql -d photoman -f db/photoMan.sql
 
+-- 用户密码的 crypt()、gen_salt()
+create extension if not exists pgcrypto;
+
 -- 图片服务器（FTP）设置，只有一行
 create table ftp_info (
     ftp_address varchar(100) not null,
@@ -28,11 +31,11 @@ create table photo_center_store (
     primary key (photocenterid, shopid)
 );
 
--- 用户，密码存 md5
+-- 用户，密码存 bcrypt（pgcrypto 的 crypt）
 create table users (
     usercode varchar(50) primary key,
     username varchar(50),
-    userpwd  varchar(32) not null
+    userpwd  varchar(60) not null
 );
 
 -- 用户所属拍照室，一人一个
@@ -277,7 +280,7 @@ select setval('role_rolecode_seq', 1);
 insert into role_rights select 1, menucode from menu;
 
 -- 用户 admin，初始密码 admin
-insert into users values ('admin', '系统管理员', md5('admin'));
+insert into users values ('admin', '系统管理员', crypt('admin', gen_salt('bf')));
 insert into user_role values ('admin', 1, '0');
 
 insert into pic_size values (800, 800), (400, 400), (160, 160);

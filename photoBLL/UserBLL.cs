@@ -32,7 +32,7 @@ namespace photoBLL
         /// </summary>
         public int CheckUser(string userCode, string userPwd)
         {
-            return System.Convert.ToInt32(PgHelper.ExecuteScalar("select count(*) from users where usercode = @p0 and userpwd = md5(@p1)", userCode, userPwd));
+            return System.Convert.ToInt32(PgHelper.ExecuteScalar("select count(*) from users where usercode = @p0 and userpwd = crypt(@p1, userpwd)", userCode, userPwd));
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace photoBLL
         /// </summary>
         public int UpdatePassWord(string userCode, string userPwd)
         {
-            return PgHelper.ExecuteNonQuery("update users set userpwd = md5(@p1) where usercode = @p0", userCode, userPwd);
+            return PgHelper.ExecuteNonQuery("update users set userpwd = crypt(@p1, gen_salt('bf')) where usercode = @p0", userCode, userPwd);
         }
     }
 }

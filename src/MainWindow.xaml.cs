@@ -304,10 +304,19 @@ namespace photoMan
         {
             if (_asyncResult == null || _asyncResult.IsCompleted)
             {
+                IAsyncResult result = _asyncResult;
                 _asyncResult = null;
                 TimerLoading.Stop();
                 MainBorer.IsEnabled = true;
                 LoadingFrame.Visibility = Visibility.Collapsed;
+                try
+                {
+                    if (result != null) ((EventHandler<EventArgs>)((System.Runtime.Remoting.Messaging.AsyncResult)result).AsyncDelegate).EndInvoke(result);
+                }
+                catch (Exception ex)
+                {
+                    new MessageWindow("加载失败！" + ex.Message, "提示").ShowDialog();
+                }
             }
 
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Configuration;
+using DataHelper;
 using photoBLL;
 using photoModel;
 using Xunit;
@@ -18,6 +19,18 @@ namespace photoMan.Tests
             Assert.Equal(1, userBll.CheckUser("admin", "admin"));
             Assert.Equal(0, userBll.CheckUser("admin", "wrong"));
             Assert.Equal(0, userBll.CheckUser("nobody", "admin"));
+        }
+
+        [Fact]
+        public void SamePasswordIsStoredSaltedForEachUser()
+        {
+            UserBLL userBll = new UserBLL();
+            string user1 = TestData.NewUser(), user2 = TestData.NewUser();
+            userBll.UpdatePassWord(user1, "same");
+            userBll.UpdatePassWord(user2, "same");
+            Assert.NotEqual(PgHelper.ExecuteScalar("select userpwd from users where usercode = @p0", user1), PgHelper.ExecuteScalar("select userpwd from users where usercode = @p0", user2));
+            Assert.Equal(1, userBll.CheckUser(user1, "same"));
+            Assert.Equal(1, userBll.CheckUser(user2, "same"));
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace photoMan.Tests
         public static string NewUser()
         {
             string code = "t" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            PgHelper.ExecuteNonQuery("insert into users (usercode, username, userpwd) values (@p0, @p0, md5('pwd'))", code);
+            PgHelper.ExecuteNonQuery("insert into users (usercode, username, userpwd) values (@p0, @p0, crypt('pwd', gen_salt('bf')))", code);
             return code;
         }
 

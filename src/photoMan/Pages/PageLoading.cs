@@ -39,6 +39,7 @@ namespace photoMan.Pages
         private void Start()
         {
             // Start the timer
+            this.animationTimer.Tick -= new EventHandler(this.HandleAnimationTick);
             this.animationTimer.Tick += new EventHandler(this.HandleAnimationTick);
             this.animationTimer.Start();
         }

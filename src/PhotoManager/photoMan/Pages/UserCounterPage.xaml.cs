@@ -162,7 +162,8 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                MessageWindow mw = new MessageWindow("查询失败！" + ex.Message, "提示");
+                mw.ShowDialog();
             }
         }
         #endregion
@@ -229,7 +230,8 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                MessageWindow mw = new MessageWindow("保存失败！" + ex.Message, "提示");
+                mw.ShowDialog();
             }
         }
         #endregion

@@ -127,7 +127,8 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                MessageWindow mw = new MessageWindow("重置失败！" + ex.Message, "提示");
+                mw.ShowDialog();
             }
            
         }
@@ -198,7 +199,11 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate
+                {
+                    MessageWindow mw = new MessageWindow("查询失败！" + ex.Message, "提示");
+                    mw.ShowDialog();
+                }));
             }
         }
 
@@ -225,7 +230,8 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                MessageWindow mw = new MessageWindow("查询失败！" + ex.Message, "提示");
+                mw.ShowDialog();
             }
         }
 
@@ -265,7 +271,8 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                MessageWindow mw = new MessageWindow("查询失败！" + ex.Message, "提示");
+                mw.ShowDialog();
             }
         }
 
@@ -301,7 +308,8 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                MessageWindow mw = new MessageWindow("查询失败！" + ex.Message, "提示");
+                mw.ShowDialog();
             }
         }
         #endregion
@@ -349,7 +357,8 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                MessageWindow mw = new MessageWindow("保存失败！" + ex.Message, "提示");
+                mw.ShowDialog();
             }
         }
         #endregion

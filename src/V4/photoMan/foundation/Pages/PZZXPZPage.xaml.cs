@@ -82,7 +82,7 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                new MessageWindow("保存失败!" + ex.Message, "提示").ShowDialog();
             }
         }
         #endregion
@@ -140,9 +140,13 @@ namespace photoMan.Pages
             {
                 if (this.photoCenterBLL.DeletePhotoCenter(((PhotoCenter)this.dataGrid1.SelectedItem).PhotoCenterID) > 0)
                 {
+                    listPhotoCenter.Remove((PhotoCenter)this.dataGrid1.SelectedItem);
+                    this.dataGrid1.Items.Refresh();
                 }
-                listPhotoCenter.Remove((PhotoCenter)this.dataGrid1.SelectedItem);
-                this.dataGrid1.Items.Refresh();
+                else
+                {
+                    new MessageWindow("删除失败!", "提示").ShowDialog();
+                }
             }
             else
             {

@@ -88,7 +88,7 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                new MessageWindow("查询失败！" + ex.Message, "提示").ShowDialog();
             }
         }
 
@@ -122,7 +122,7 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                new MessageWindow("查询失败！" + ex.Message, "提示").ShowDialog();
             }
         }
 
@@ -273,7 +273,7 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
-
+                new MessageWindow("保存失败，请重新尝试!" + ex.Message, "提示").ShowDialog();
             }
         }
 
