@@ -323,7 +323,7 @@ namespace photoMan.Pages
                         {
                             if (checkBox.IsChecked == true)
                             {
-                                imageList.Add(drivers[i].ToString(), drivers[i].Substring(drivers[i].LastIndexOf("\\") + 1));
+                                imageList[drivers[i].ToString()] = drivers[i].Substring(drivers[i].LastIndexOf("\\") + 1);
                             }
                             else
                             {
@@ -354,6 +354,7 @@ namespace photoMan.Pages
             }
             ReadCount = 0;
             ImgSunCount = imageList.Count;
+            listImgFailName.Clear();
 
             //判断是否需要添加水印
             List<WaterMark> wmcList = WB.GetPhotoWaterMarkList("1");
@@ -507,7 +508,7 @@ namespace photoMan.Pages
             foreach (var item in dicPath)
             {
                 DirectoryInfo dirinfo = new DirectoryInfo(item.Key); //ftp文件目录
-                string nowTime = DateTime.Now.ToString("yyyy/MM/dd hh:mm");
+                string nowTime = DateTime.Now.ToString("yyyy/MM/dd HH:mm");
                 string addDate = DateTime.Now.ToString("yyyy/MM/dd");
                 string logDate = DateTime.Now.ToString("yyyyMMdd");
                 FileInfo[] file = dirinfo.GetFiles();
@@ -541,7 +542,7 @@ namespace photoMan.Pages
                         //如果删除了，此任务取消
                         continue;
                     }
-                    string DateType = tempFile.Name.Substring(tempFile.Name.IndexOf('.') + 1);
+                    string DateType = tempFile.Name.Substring(tempFile.Name.LastIndexOf('.') + 1);
 
                     if (!tempFile.Exists)
                     {
@@ -571,6 +572,7 @@ namespace photoMan.Pages
                             System.Drawing.Image sourceImage = System.Drawing.Image.FromFile(tempFile.FullName);
                             pic.width = sourceImage.Width.ToString();
                             pic.height = sourceImage.Height.ToString();
+                            sourceImage.Dispose();
                             pic.PhotoCoding = Guid.NewGuid().ToString().ToLower();
                             pic.PhotoName = newFileName;
                             pic.PhotoType = DateType;
@@ -702,6 +704,8 @@ namespace photoMan.Pages
             }
             catch (Exception)
             {
+                fs.Close();
+                reqFTP.Abort();
                 return false;
             }
         }
@@ -758,6 +762,7 @@ namespace photoMan.Pages
         {
             StringBuilder result = new StringBuilder();
             FtpWebRequest ftp;
+            WebResponse response = null;
             try
             {
                 ftp = (FtpWebRequest)WebRequest.Create(pFtpServerIP);
@@ -765,7 +770,7 @@ namespace photoMan.Pages
                 ftp.Credentials = new NetworkCredential(pFtpUserID, pFtpPW);
                 ftp.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
 
-                WebResponse response = ftp.GetResponse();
+                response = ftp.GetResponse();
 
                 StreamReader reader = new StreamReader(response.GetResponseStream());
                 string line = reader.ReadLine();
@@ -782,6 +787,7 @@ namespace photoMan.Pages
             }
             catch
             {
+                if (response != null) response.Close();
                 return null;
             }
         }

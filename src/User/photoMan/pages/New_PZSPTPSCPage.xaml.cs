@@ -55,6 +55,8 @@ namespace photoMan.Pages
 
         private bool IsPcm = false;
 
+        private object UploadLock = new object();//多个上传线程共用的计数和集合的锁
+
 
         private List<string> listSizeImgUrl = new List<string>();//生成缩图的商品路径，用于存储PCM图片
 
@@ -197,13 +199,14 @@ namespace photoMan.Pages
                             foreach (FileInfo file in fileList)
                             {
                                 System.Drawing.Image picFile = System.Drawing.Image.FromFile(file.FullName);
-                                if (picFile.Width != 1000 && picFile.Height != 1000)
+                                if (picFile.Width != 1000 || picFile.Height != 1000)
                                 {
                                     pictureUpload.titleColor = "Red";
                                     pictureUpload.errorMeg = "图片尺寸错误";
                                     Path = file.FullName.Substring(0, (file.FullName.IndexOf(file.Name) - 1));
                                     p = p + file.Name + " , ";
                                 }
+                                picFile.Dispose();
 
                                 PictureUploadInfo info = new PictureUploadInfo { picURL = file.FullName, ParentData = pictureUpload };
                                 pictureInfo.Add(info);
@@ -214,6 +217,7 @@ namespace photoMan.Pages
                                 if (item1.Key.Equals(item.product_name + "_" + item.modelCode + "_" + item.colorCode))
                                 {
                                     errorPro.Remove(item.product_name + "_" + item.modelCode + "_" + item.colorCode);
+                                    break;
                                 }
                             }
                             if (!string.IsNullOrEmpty(p))
@@ -503,7 +507,7 @@ namespace photoMan.Pages
 
             #region 读取物理路径和图片信息
             List<PictureUpload> slp = productList.Where(t => t.productInfo.isChecked == true).ToList();
-            if (slp.Count < 0)
+            if (slp.Count <= 0)
             {
                 var win = new PromptMessageWindow( "请选择上传的图片！", "提示！");
                 win.Show();
@@ -552,6 +556,7 @@ namespace photoMan.Pages
             dicFialSize.Clear();
             dicFialWeight.Clear();
             listUploaded.Clear();
+            listImgFailName.Clear();
             //根据文件夹中的不同商品信息，将其分为多个线程
             Dictionary<string, string> dicNew = new Dictionary<string, string>();
             foreach (KeyValuePair<string, string> item in imageList)
@@ -585,13 +590,15 @@ namespace photoMan.Pages
                  {
                      System.Drawing.Image picFile = System.Drawing.Image.FromFile(file.FullName);
 
-                     if (picFile.Width != 1000 && picFile.Height != 1000)
+                     if (picFile.Width != 1000 || picFile.Height != 1000)
                      {
+                         picFile.Dispose();
                          isErr = true;
                          ImgSunCount -= fileList.Count();
                          dicFialSize.Add(item.Key, file.Name);
                          break;
                      }
+                     picFile.Dispose();
                      double i = ((file.Length) / 1024);
                      if (i > 1024)
                      {
@@ -796,6 +803,7 @@ namespace photoMan.Pages
                 #endregion
 
                 localfullpath = localfullpath + productForPhotoModel.productCode + "_" + productForPhotoModel.colorCode; ;
+                lock (UploadLock)
                 if (!listSizeImgUrl.Contains(localfullpath))
                 {
                     listSizeImgUrl.Add(localfullpath);
@@ -836,6 +844,7 @@ namespace photoMan.Pages
                         #endregion
 
                         if (CreateFile(localLast, WaterMarkFtpUserName, WaterMarkFtpUserPwd, file))
+                        lock (UploadLock)
                         {
 
                             ReadCount++;
@@ -846,6 +855,7 @@ namespace photoMan.Pages
                             // 把大缩图的地址以及小缩图的地址存入数据库
                                 pictrueInfo.width = picFile.Width.ToString();
                                 pictrueInfo.height = picFile.Height.ToString();
+                                picFile.Dispose();
                                 pictrueInfo.PhotoCoding = Guid.NewGuid().ToString().ToLower();
                                 pictrueInfo.PhotoName = fileAllName;
                                 pictrueInfo.PhotoType = extension;
@@ -888,10 +898,16 @@ namespace photoMan.Pages
 
                         }
                         else
+                        lock (UploadLock)
                         {
                             ReadFailsCount++;
                             listImgFailName.Add(file.Name);
                         }
+                    }
+                    else
+                    {
+                        //不上传的文件不计入总数
+                        lock (UploadLock) ImgSunCount--;
                     }
                     Dispatcher.BeginInvoke(DispatcherPriority.Send, (ThreadStart)delegate()
                     {
@@ -899,14 +915,18 @@ namespace photoMan.Pages
                     });
                     #endregion
                 }
-                listProForPicModel.Add(productForPhotoModel);
-                listProForPicModel1.Add(productForPhotoModel);
+                lock (UploadLock)
+                {
+                    listProForPicModel.Add(productForPhotoModel);
+                    listProForPicModel1.Add(productForPhotoModel);
+                }
 
             }
 
             #region 上传缩图，发送pcm数据
-            //数据上传对应的服务器中
-            if (ReadFailsCount + ReadCount == ImgSunCount)
+            //数据上传对应的服务器中，只由最后完成的线程执行一次（各商品都已加入listProForPicModel，执行后清空）
+            lock (UploadLock)
+            if (ReadFailsCount + ReadCount == ImgSunCount && listProForPicModel.Count == listSizeImgUrl.Count)
             {
                 #region 缩图上传给对应商品物理机路径
                 foreach (string url in listSizeImgUrl)
@@ -958,7 +978,7 @@ namespace photoMan.Pages
                             p.LogicalAddress = "catalog/" + dt + "/" + str[0] + "_" + str[1] + "/" + file.Name;
                             string Date = DateTime.Now.ToString("yyyy/MM/dd");
                             p.UploadDate = Date;
-                            string time = DateTime.Now.ToString("yyyy/MM/dd hh:mm");
+                            string time = DateTime.Now.ToString("yyyy/MM/dd HH:mm");
                             p.UploadTime = time;
                             p.UploadUser = CommonWayClass.modLoginInfor.LoginName;
                             p.PictureOrder = Convert.ToInt16(str[2].Replace(".resize", ""));
@@ -970,7 +990,7 @@ namespace photoMan.Pages
                             //确认是否为主图
                             for (int i = 0; i < listMainImg.Count; i++)
                             {
-                                if (listMainImg[i] == str[0] + "_" + str[1])
+                                if (listMainImg[i] == str[0] + "_" + str[1] + "_" + str[2].Replace(".resize", "") + extension)
                                 {
                                     p.IsMaster = "0";
                                     p.isThumbnail = "0";//缩图标识改为主图标识
@@ -1053,12 +1073,12 @@ namespace photoMan.Pages
                     else
                     {
                         //把主图更改
-                        Pictures m = listPicModel.Where(t => t.IsMaster == "0").Select(t=>t).FirstOrDefault();
+                        Pictures m = listPicModel.Where(t => t.IsMaster == "0" && t.ProductID == item.productCode && t.colorCode == item.colorCode).Select(t=>t).FirstOrDefault();
                         if (m != null)
                         {
                             List<UpdateImgMain> listUpdateImgMain = new List<UpdateImgMain>();
                             UpdateImgMain updateImgMain = new UpdateImgMain();
-                            updateImgMain.sid = m.PcmSid;
+                            updateImgMain.sid = reterrun.data.sidList.Where(a => a.photoCode == m.PhotoCoding).Select(t => t.pcmSid).FirstOrDefault();
                             updateImgMain.url = m.LogicalAddress;
                             updateImgMain.picName = m.PhotoName;
                             listUpdateImgMain.Add(updateImgMain);
@@ -1167,8 +1187,10 @@ namespace photoMan.Pages
                     string uri = SizePath + "\\" + sizeImgName + ".resize_to." + dt.Rows[i]["width"].ToString() + "x" + dt.Rows[i]["height"].ToString() + extension;
 
                     m.Save(uri);                                                                                                               //保存缩小后的图片
-                    SizeImgCount++;
+                    m.Dispose();
+                    lock (UploadLock) SizeImgCount++;
                 }
+                picFile.Dispose();
            }
             catch (Exception ex)
             {
@@ -1204,6 +1226,8 @@ namespace photoMan.Pages
             }
             catch (Exception ex)
             {
+                fs.Close();
+                request.Abort();
                 return false;
             }
         }
@@ -1256,6 +1280,7 @@ namespace photoMan.Pages
         {
 
             StringBuilder result = new StringBuilder();
+            WebResponse response = null;
 
             try
             {
@@ -1263,7 +1288,7 @@ namespace photoMan.Pages
                 ftpRequest.UseBinary = true;
                 ftpRequest.Credentials = new NetworkCredential(pFtpUserID, pFtpPW);
                 ftpRequest.Method = WebRequestMethods.Ftp.ListDirectoryDetails;
-                WebResponse response = ftpRequest.GetResponse();
+                response = ftpRequest.GetResponse();
                 StreamReader reader = new StreamReader(response.GetResponseStream());
 
                 string line = reader.ReadLine();
@@ -1279,6 +1304,7 @@ namespace photoMan.Pages
             }
             catch 
             {
+                if (response != null) response.Close();
                 return null;
             }
         }

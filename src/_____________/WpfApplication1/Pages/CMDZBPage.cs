@@ -122,13 +122,13 @@ namespace photoMan.Pages
                 tree_cataGoryAtrrbutie.children.Clear();
                 this.treeViewMine.Items.Refresh();
             }
-            List<TreeItemQX> tiq = tree_cataGoryAtrrbutie.children.Where(t => t.Content != string.Empty).ToList();
+            List<TreeItemQX> tiq = tree_cataGoryAtrrbutie.children.Where(t => !string.IsNullOrEmpty(t.Content)).ToList();
             if (tiq.Count() > 0)
             {
                 tiq[0].IsChecked = true;
                 SizeImg.Source = new BitmapImage(new Uri(tiq[0].Content));
                 TIQ = tiq[0];
-                CurrentBrandAndClass = returnBand.code + "_" + TIQ.Id;
+                CurrentBrandAndClass = (returnBand == null ? "0" : returnBand.code) + "_" + TIQ.Id;
             }
             else
             {
@@ -143,7 +143,7 @@ namespace photoMan.Pages
                 rb.IsChecked = true;
                 TreeItemQX tiq = rb.DataContext as TreeItemQX;
                 TIQ = tiq;
-                CurrentBrandAndClass = returnBand.code + "_" + TIQ.Id;
+                CurrentBrandAndClass = (returnBand == null ? "0" : returnBand.code) + "_" + TIQ.Id;
                 if (!string.IsNullOrEmpty(TIQ.Content))
                 {
                     SizeImg.Source = new BitmapImage(new Uri(TIQ.Content));
@@ -168,7 +168,7 @@ namespace photoMan.Pages
             bool? isOpen = file.ShowDialog();
             if (isOpen == true)
             {
-                string brandCode = returnBand.code;
+                string brandCode = returnBand == null ? "0" : returnBand.code;
                 string localPath = file.FileName;
                 string localExtension = System.IO.Path.GetExtension(localPath).ToLower();
                 if (localExtension == ".jpeg" || localExtension == ".jpg" || localExtension == ".png")
@@ -177,6 +177,7 @@ namespace photoMan.Pages
                     System.Drawing.Image img = System.Drawing.Image.FromFile(localPath);
                     if (img.Width > 900)
                     {
+                        img.Dispose();
                         Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate
                         {
                             ErrorMessageWindow promptMessage = new ErrorMessageWindow("上传失败！图片" + file.SafeFileName + "宽度超过了900像素", "提示");
@@ -184,6 +185,7 @@ namespace photoMan.Pages
                         }));
                         return;
                     }
+                    img.Dispose();
                     FileInfo fileInfo = new FileInfo(localPath);
                     double lenth = fileInfo.Length / 1024;
                     if (lenth > 1024) 
@@ -272,6 +274,12 @@ namespace photoMan.Pages
                 {
                     text_Brand.Text = returnBand.name;
                 }
+                //换了品牌，清掉原品牌的品类，需重新查询
+                CurrentBrandAndClass = string.Empty;
+                TIQ = null;
+                tree_cataGoryAtrrbutie.children.Clear();
+                this.treeViewMine.Items.Refresh();
+                SizeImg.Source = null;
             }
         }
     }

@@ -36,10 +36,11 @@ namespace photoMan
             {
                 StringBuilder result = new StringBuilder();
                 ftpRequest.Method = WRMetod;
+                WebResponse response = null;
 
                 try
                 {
-                    WebResponse response = ftpRequest.GetResponse();
+                    response = ftpRequest.GetResponse();
                     StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.Default);
                     string line = reader.ReadLine();
                     while (line != null)
@@ -58,6 +59,7 @@ namespace photoMan
                 }
                 catch(Exception ex)
                 {
+                    if (response != null) response.Close();
                     DataHelper.LogHelper.WriteLog(typeof(string), "获取文件路径失败！原因：" + ex.ToString());
                     return null;
                 }
@@ -99,8 +101,8 @@ namespace photoMan
                     if (str.Contains("drw"))
                     {
                         string strDir = str.Trim();
-                        dirList = strDir.Split(new string[] { " ", "." }, StringSplitOptions.None);
-                        if (dirList[dirList.Length - 1].Trim() != "")
+                        dirList = strDir.Split(new char[] { ' ' }, 9, StringSplitOptions.RemoveEmptyEntries);//权限 链接数 用户 组 大小 月 日 时间 之后整段为目录名
+                        if (dirList[dirList.Length - 1].Trim().Trim('.') != "")
                         {
                             ftpDirList.Add((dirList[dirList.Length - 1]).Trim());
                         }
@@ -168,7 +170,7 @@ namespace photoMan
                 responseStream = response.GetResponseStream();
 
                 if (File.Exists(tmpPath))
-                    fileStream = File.Open(tmpPath, FileMode.Open, FileAccess.ReadWrite);
+                    fileStream = File.Open(tmpPath, FileMode.Create, FileAccess.ReadWrite);
                 else
                     fileStream = File.Create(tmpPath);
 

@@ -82,7 +82,7 @@ namespace photoMan.Common
                 this._pictureInfo = value;
                 if (PropertyChanged!=null)
                 {
-                    this.PropertyChanged(this, new PropertyChangedEventArgs("PictureInfo"));
+                    this.PropertyChanged(this, new PropertyChangedEventArgs("pictureInfo"));
                 }
             }
         }
