@@ -278,9 +278,9 @@ namespace photoMan.Pages
                                         {
                                             if (result1.success != "true")
                                             {
-                                                ErrorMessageWindow errWin = new ErrorMessageWindow("更新拍照状态失败！" + resultService.data.errorMsg, "提示！");
+                                                ErrorMessageWindow errWin = new ErrorMessageWindow("更新拍照状态失败！" + result1.data.errorMsg, "提示！");
                                                 errWin.Show();
-                                                DataHelper.LogHelper.WriteLog(typeof(NEW_SPPLBJPage), resultService.data.errorMsg);
+                                                DataHelper.LogHelper.WriteLog(typeof(NEW_SPPLBJPage), result1.data.errorMsg);
                                             }
                                             else
                                             {
@@ -375,7 +375,7 @@ namespace photoMan.Pages
         /// </summary>       
         private TreeItemQX tree_cataGory = new TreeItemQX();
         private List<ShowClassServiceModel> listshowClassModel = new List<ShowClassServiceModel>();
-        private void GetProCataGory(TreeItemQX treeItem,string parentCode,string sid="")
+        private void GetProCataGory(TreeItemQX treeItem,string parentCode,params string[] sids)
         {
             var listColl = listshowClassModel.Where(t=>t.parentCode==parentCode).ToList();
         
@@ -387,14 +387,14 @@ namespace photoMan.Pages
                 tfc.Label = tt.name;
                 tfc.itemIcon = "/photoMan;component/Images/Ico/角色权限设置.png";
                 tfc.parent = treeItem;
-                if (!string.IsNullOrEmpty(sid) && tt.code.Equals(sid))
+                if (sids.Contains(tt.code))
                 {
                     tfc.IsChecked = true;
                     tfc.parent.IsChecked = true;
-                    LoadingGoodsAtrribute(Convert.ToInt64(sid));
+                    LoadingGoodsAtrribute(Convert.ToInt64(tt.code));
                 }               
                 treeItem.children.Add(tfc);
-                GetProCataGory(tfc, tt.code, sid);
+                GetProCataGory(tfc, tt.code, sids);
             }
         }
 
@@ -681,7 +681,7 @@ namespace photoMan.Pages
                 }
                 foreach (var item2 in listChannel)
                 {
-                    var todeleate = item2.attributeList.Where(t => t.propSid == Convert.ToInt32(cb.Tag.ToString())).FirstOrDefault();
+                    var todeleate = item2.attributeList.Where(t => TabAttribute.Tag.ToString() == item2.categoryCode && t.propSid == Convert.ToInt32(cb.Tag.ToString())).FirstOrDefault();
                     if (todeleate != null)
                     {
                         item2.attributeList.Remove(todeleate);
@@ -730,8 +730,11 @@ namespace photoMan.Pages
                     LoadingGoodsAtrribute(Convert.ToInt64(tfc.Id));
                 }
             }
-            catch (Exception)
+            catch (Exception exp)
             {
+                ErrorMessageWindow errWin = new ErrorMessageWindow("加载属性失败！", "警告！");
+                errWin.Show();
+                DataHelper.LogHelper.WriteLog(typeof(NEW_SPPLBJPage), exp.Message);
             }
         }
 
@@ -753,14 +756,11 @@ namespace photoMan.Pages
                     listAtrribute = listAtrribute?.Where(t => listshowClassModel.Any(c => c.code == t.propsSid)).ToList();
                     if (listAtrribute != null && listAtrribute.Count > 0)
                     {
-                        foreach (var item in listAtrribute)
-                        {
-                            GetProCataGory(tree_cataGory, "0", item.propsSid);
-                        }
+                        GetProCataGory(tree_cataGory, "0", listAtrribute.Select(t => t.propsSid).ToArray());
                     }
                     else
                     {
-                        GetProCataGory(tree_cataGory, "0", "");
+                        GetProCataGory(tree_cataGory, "0");
                     }
                     this.tree_productCatagory.ItemsSource = tree_cataGory.children;
                       }));
@@ -941,8 +941,11 @@ namespace photoMan.Pages
                     LoadingGoodsAtrribute(Convert.ToInt64(tfc.Id));
                 }
             }
-            catch (Exception)
+            catch (Exception exp)
             {
+                ErrorMessageWindow errWin = new ErrorMessageWindow("加载属性失败！", "警告！");
+                errWin.Show();
+                DataHelper.LogHelper.WriteLog(typeof(NEW_SPPLBJPage), exp.Message);
             }
         }
 
@@ -957,8 +960,11 @@ namespace photoMan.Pages
                     LoadingGoodsAtrribute(Convert.ToInt64(tfc.Id));
                 }
             }
-            catch (Exception)
+            catch (Exception exp)
             {
+                ErrorMessageWindow errWin = new ErrorMessageWindow("加载属性失败！", "警告！");
+                errWin.Show();
+                DataHelper.LogHelper.WriteLog(typeof(NEW_SPPLBJPage), exp.Message);
             }
         }
 

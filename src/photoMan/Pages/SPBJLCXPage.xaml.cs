@@ -75,7 +75,8 @@ namespace photoMan.Pages
             }
             catch (Exception)
             {
-
+                PromptMessageWindow pw = new PromptMessageWindow("查询失败,请检查开始时间和结束时间！", "提示");
+                pw.Show();
             }
         }
         #endregion

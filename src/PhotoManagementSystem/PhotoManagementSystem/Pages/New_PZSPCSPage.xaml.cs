@@ -109,9 +109,9 @@ namespace photoMan.Pages
                         if (item.isChecked == true)
                         {
                             System.IO.Directory.CreateDirectory(FolderSave.SelectedPath + "\\" 
-                                + item.brandName.Replace("/", "")
-                                + "_" + item.modelCode.Replace("/", "") + "_"
-                                + item.colorMa.Replace("/", "") + "@" + item.product_sid + "@" + item.colorCode);
+                                + string.Concat(item.brandName.Split(Path.GetInvalidFileNameChars()))
+                                + "_" + string.Concat(item.modelCode.Split(Path.GetInvalidFileNameChars())) + "_"
+                                + string.Concat(item.colorMa.Split(Path.GetInvalidFileNameChars())) + "@" + item.product_sid + "@" + item.colorCode);
                         }
                     }
                     this.txt_folder.Text = FolderSave.SelectedPath;
@@ -386,15 +386,15 @@ namespace photoMan.Pages
                     NPOI.SS.UserModel.IWorkbook book = WorkbookFactory.Create(fileStream);
                     NPOI.SS.UserModel.ISheet sheet = book.GetSheetAt(0);
                     StringBuilder builder = new StringBuilder();
-                    for (int j = startRow - 1; j < sheet.PhysicalNumberOfRows; j++)
+                    for (int j = startRow - 1; j < sheet.LastRowNum; j++)
                     {
                         IRow rowitem = sheet.GetRow(j+1);
                         if (rowitem != null)
                         {
-                            builder.Append(rowitem.Cells[4].ToString() + ",");
+                            builder.Append(rowitem.GetCell(4)?.ToString() + ",");
                         }
                     }
-                    this.txt_sapShoProCode.Text = builder.ToString().Substring(0, builder.ToString().LastIndexOf(","));
+                    this.txt_sapShoProCode.Text = builder.ToString().TrimEnd(',');
                 }
             }
             catch (Exception)

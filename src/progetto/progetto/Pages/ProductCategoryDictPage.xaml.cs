@@ -168,9 +168,11 @@ namespace photoMan.Pages
                     GetAtt(m.Id);
                 }
             }
-            catch (Exception)
+            catch (Exception exp)
             {
-
+                ErrorMessageWindow errWin = new ErrorMessageWindow("查询属性失败！", "警告！");
+                errWin.Show();
+                DataHelper.LogHelper.WriteLog(typeof(ProductCategoryDictPage), exp.Message);
             }
         }
 
@@ -192,9 +194,11 @@ namespace photoMan.Pages
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate { dat.BindData(lstAttribute, atri); }));
                 }, "正在查询,请稍候...");
             }
-            catch (Exception)
+            catch (Exception exp)
             {
-
+                ErrorMessageWindow errWin = new ErrorMessageWindow("查询属性失败！", "警告！");
+                errWin.Show();
+                DataHelper.LogHelper.WriteLog(typeof(ProductCategoryDictPage), exp.Message);
             }
         }
     }

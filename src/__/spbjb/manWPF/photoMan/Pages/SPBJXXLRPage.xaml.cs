@@ -269,9 +269,13 @@ namespace photoMan.Pages
                 }
                 foreach (ChannelCategory channelitem in listChannel)
                 {
-                    if (channelitem.attributeList.Where(t => t.propSid == Convert.ToInt32(ck.Tag.ToString())).Count() > 0)
+                    if (channelitem.categoryCode == TabAttribute.Tag.ToString() && channelitem.attributeList.Where(t => t.propSid == Convert.ToInt32(ck.Tag.ToString())).Count() > 0)
                     {
-                        listChannel.Remove(channelitem);
+                        channelitem.attributeList.RemoveAll(t => t.propSid == Convert.ToInt32(ck.Tag.ToString()));
+                        if (channelitem.attributeList.Count <= 0)
+                        {
+                            listChannel.Remove(channelitem);
+                        }
                         return;
                     }
                 }
@@ -288,13 +292,13 @@ namespace photoMan.Pages
             //选中父控件默认为选中
             CheckBox ch = (CheckBox)((TreeViewItem)((TreeViewItem)radio.Parent).Parent).Header;
             ch.IsChecked = true;
-            //当前父节点已有选中值时不再添加
+            //当前父节点已有选中值时先移除旧值
 
             foreach (ChannelCategory channelitem in listChannel)
             {
-                if (channelitem.attributeList.Where(t => t.propSid == Convert.ToInt32(ch.Tag.ToString())).Count() > 0)
+                if (channelitem.categoryCode == TabAttribute.Tag.ToString() && channelitem.attributeList.Where(t => t.propSid == Convert.ToInt32(ch.Tag.ToString())).Count() > 0)
                 {
-                    return;
+                    channelitem.attributeList.RemoveAll(t => t.propSid == Convert.ToInt32(ch.Tag.ToString()));
                 }
             }
             ChannelCategory channel = listChannel.Where(t => t.categoryCode == TabAttribute.Tag.ToString()).FirstOrDefault();
@@ -358,10 +362,15 @@ namespace photoMan.Pages
                 if (btn != null)
                 {
                     TreeItemQX item = btn.DataContext as TreeItemQX;
-                    LoadingGoodsAtrribute(Convert.ToInt16(item.Id));
+                    LoadingGoodsAtrribute(Convert.ToInt32(item.Id));
                 }
             }
-            catch (Exception) { }
+            catch (Exception exp)
+            {
+                MessageWindow mww = new MessageWindow("加载属性失败！", "警告！");
+                mww.Show();
+                LogHelper.WriteLog(typeof(SPBJXXLRPage), exp.Message);
+            }
 
         }
 
@@ -556,14 +565,17 @@ namespace photoMan.Pages
                         }
                         else
                         {
-                            MessageWindow mww = new MessageWindow("保存失败,错误原因：" + dataResult.data.errorMsg, "提示！");
+                            MessageWindow mww = new MessageWindow("保存失败,错误原因：" + deleteResult.data.errorMsg, "提示！");
                             mww.Show();
-                            LogHelper.WriteLog(typeof(SPBJXXLRPage), dataResult.data.errorMsg);
+                            LogHelper.WriteLog(typeof(SPBJXXLRPage), deleteResult.data.errorMsg);
                         }
                     }
                     else
                     {
                         //入库出现问题
+                        MessageWindow mww = new MessageWindow("保存失败,错误原因：" + dataResult.data.errorMsg, "提示！");
+                        mww.Show();
+                        LogHelper.WriteLog(typeof(SPBJXXLRPage), dataResult.data.errorMsg);
                         return;
                     }
                     #endregion

@@ -26,22 +26,22 @@ namespace photoMan.Common
 
                     IRow row;
                     StringBuilder sbArray = new StringBuilder();
-                    for (int i = startRow - 1; i < sheet.PhysicalNumberOfRows; i++)
+                    for (int i = startRow - 1; i < sheet.LastRowNum; i++)
                     {
                         row = sheet.GetRow(i+1);
 
                         if (row != null)
                         {
-                            sbArray.Append(row.Cells[4].ToString()+",");
+                            sbArray.Append(row.GetCell(4)?.ToString()+",");
                         }
                     }
-                    MysqlcolumnKey = sbArray.ToString().Substring(0, sbArray.ToString().LastIndexOf(","));
+                    MysqlcolumnKey = sbArray.ToString().TrimEnd(',');
                 }
                
             }
             catch (Exception ex)
             {
-                PromptMessageWindow pw = new PromptMessageWindow("请关闭文件重新选择", "警告！");
+                PromptMessageWindow pw = new PromptMessageWindow("请关闭文件重新选择\r\n" + ex.Message, "警告！");
                 pw.Show();
             }
 
