@@ -37,9 +37,9 @@ namespace photoBLL
         /// <summary>
         /// 收货
         /// </summary>
-        public int ProductReceiveMark(string productId)
+        public int ProductReceiveMark(string borrowId, string productId)
         {
-            return PgHelper.ExecuteNonQuery("update borrow_details set borrowstatues = '已收货' where productid = @p0::int", productId);
+            return PgHelper.ExecuteNonQuery("update borrow_details set borrowstatues = '已收货' where productid = @p0::int and borrowid = @p1", productId, borrowId);
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace photoBLL
         /// </summary>
         public int GiveUpTakePhoto(BorrowDetails detail)
         {
-            return PgHelper.ExecuteNonQuery("update borrow_details set borrowstatues = '已弃拍', giveuptakephoto = @p1 where productid = @p0::int", detail.ProductID, detail.GiveUpTakePhoto);
+            return PgHelper.ExecuteNonQuery("update borrow_details set borrowstatues = '已弃拍', giveuptakephoto = @p1 where productid = @p0::int and borrowid = @p2", detail.ProductID, detail.GiveUpTakePhoto, detail.BorrowID);
         }
 
         public int CreateBorrowDetial(List<BorrowDetails> details)

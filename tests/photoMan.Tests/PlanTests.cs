@@ -175,12 +175,31 @@ namespace photoMan.Tests
             BorrowDetialsBLL detailBll = new BorrowDetialsBLL();
             List<BorrowDetails> details = detailBll.GetBorrowDetialInfo(borrowId);
 
-            Assert.True(detailBll.ProductReceiveMark(details[0].ProductID) > 0);
-            Assert.True(detailBll.GiveUpTakePhoto(new BorrowDetails { ProductID = details[1].ProductID, GiveUpTakePhoto = "样衣破损" }) > 0);
+            Assert.True(detailBll.ProductReceiveMark(borrowId, details[0].ProductID) > 0);
+            Assert.True(detailBll.GiveUpTakePhoto(new BorrowDetails { BorrowID = borrowId, ProductID = details[1].ProductID, GiveUpTakePhoto = "样衣破损" }) > 0);
 
             List<BorrowDetails> read = detailBll.GetBorrowDetialInfo(borrowId);
             Assert.Equal(("已收货", ""), (read[0].BorrowStatues, read[0].GiveUpTakePhoto));
             Assert.Equal(("已弃拍", "样衣破损"), (read[1].BorrowStatues, read[1].GiveUpTakePhoto));
+        }
+
+        [Fact]
+        public void ReceivingAndGivingUpOnOneBorrowOrderLeaveTheGoodsOnAnotherOrder()
+        {
+            PhotoPlan plan = NewPlan("2031/06/03 10:00:00");
+            foreach (ModGoods goods in OnlineGoods(Dress, Tee))
+            {
+                AddToPlan(plan, goods);
+            }
+            string first = Publish(plan).Values.Single();
+            string second = Publish(plan).Values.Single();
+            BorrowDetialsBLL detailBll = new BorrowDetialsBLL();
+            List<BorrowDetails> details = detailBll.GetBorrowDetialInfo(first);
+
+            detailBll.ProductReceiveMark(first, details[0].ProductID);
+            detailBll.GiveUpTakePhoto(new BorrowDetails { BorrowID = first, ProductID = details[1].ProductID, GiveUpTakePhoto = "样衣破损" });
+
+            Assert.Equal(new[] { ("1", ""), ("1", "") }, detailBll.GetBorrowDetialInfo(second).Select(t => (t.BorrowStatues, t.GiveUpTakePhoto)));
         }
 
         [Fact]

@@ -106,6 +106,8 @@ namespace photoMan.Pages
             }
             catch (Exception)
             {
+                MessageWindow mw = new MessageWindow("查询借货明细失败", "提示");
+                mw.Show();
             }
         }
         #region used
@@ -159,7 +161,7 @@ namespace photoMan.Pages
                         if (list[i].isChecked == true)
                         {
                             list[i].BorrowStatues = "已收货";
-                            BDBLL.ProductReceiveMark(list[i].ProductID);
+                            BDBLL.ProductReceiveMark(list[i].BorrowID, list[i].ProductID);
                         }
                     }
                     dataGrid2.Items.Refresh();
@@ -175,6 +177,12 @@ namespace photoMan.Pages
         private void Button_Click_Fail(object sender, RoutedEventArgs e)
         {
 
+            if (LSTBRWDetial == null || dataGrid2.SelectedIndex < 0)
+            {
+                MessageWindow msg = new MessageWindow("请选择借货商品", "操作提示");
+                msg.Show();
+                return;
+            }
             MessageYesOrNoWindow mw = new MessageYesOrNoWindow("确定要弃拍吗？", "操作提示");
             if (mw.ShowDialog() == true)
             {
@@ -191,6 +199,7 @@ namespace photoMan.Pages
         private void GiveUpPhoto(string giveUpReason)
         {
             BorrowDetails BD = new BorrowDetails();
+            BD.BorrowID = LSTBRWDetial[dataGrid2.SelectedIndex].BorrowID;
             BD.ProductID = LSTBRWDetial[dataGrid2.SelectedIndex].ProductID;
             BD.GiveUpTakePhoto = giveUpReason;
             int recordFlag = BDBLL.GiveUpTakePhoto(BD); //弃拍

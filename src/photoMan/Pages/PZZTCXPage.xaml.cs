@@ -119,7 +119,8 @@ namespace photoMan.Pages
             }
             catch (Exception)
             {
-
+                MessageWindow messageWin = new MessageWindow("查询失败！", "提示");
+                messageWin.Show();
             }
         }
         /// <summary>

@@ -18,6 +18,7 @@ namespace photoMan.Windows
     {
         public bool IsSrue = false;
         string planID = "";
+        string storCode = "";
         PhotoPlanBLL PPB = new PhotoPlanBLL();
         public PZJHWindow()
         {
@@ -49,15 +50,8 @@ namespace photoMan.Windows
         public PZJHWindow(string storCode)
         {
             InitializeComponent();
+            this.storCode = storCode;
             GetStoreData();
-            for (int i = 0; i < comb_storeList.Items.Count; i++)
-            {
-                Shop sp = comb_storeList.Items[i] as Shop;
-                if (sp.ShopID == storCode)
-                {
-                    comb_storeList.SelectedIndex = i;
-                }
-            }           
         }
 
         private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -122,6 +116,7 @@ namespace photoMan.Windows
                 {
                     if (PPB.UpdatePhotoPlan(PPmod) == 1)
                     {
+                        IsSrue = true;
                         MessageWindow MW = new MessageWindow("修改成功！", "提示");
                         MW.Show();
                         this.Close();
@@ -131,7 +126,6 @@ namespace photoMan.Windows
                         MessageWindow MW = new MessageWindow("修改失败！", "提示");
                         MW.Show();
                     }
-                    IsSrue = true;
                 }
                 catch (Exception ex)
                 {
@@ -147,6 +141,7 @@ namespace photoMan.Windows
                 PPmod.CreateTime = DateTime.Now.Date.ToShortDateString();
                 if (PPB.CreatPhotoPlan(PPmod) == 1)
                 {
+                    IsSrue = true;
                     MessageWindow MW = new MessageWindow("创建成功！", "提示");
                     MW.Show();
                     this.Close();
@@ -156,7 +151,6 @@ namespace photoMan.Windows
                     MessageWindow MW = new MessageWindow("创建失败！", "提示");
                     MW.Show();
                 }
-                IsSrue = true;
             }
 
 
@@ -172,6 +166,14 @@ namespace photoMan.Windows
                     comb_storeList.DisplayMemberPath = "name";
                     comb_storeList.SelectedValuePath = "code";
                     comb_storeList.SelectedIndex = 0;
+                    for (int i = 0; i < comb_storeList.Items.Count; i++)
+                    {
+                        ModOrgStruct sp = comb_storeList.Items[i] as ModOrgStruct;
+                        if (sp.code == storCode)
+                        {
+                            comb_storeList.SelectedIndex = i;
+                        }
+                    }
                 }
                 ));
             }, "正在查询,请稍候...");

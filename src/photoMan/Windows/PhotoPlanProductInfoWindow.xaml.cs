@@ -88,7 +88,7 @@ namespace photoMan.Windows
             SizeModel sizeModel = cboSize.SelectedItem as SizeModel;
             if (sizeModel != null)
             {
-                listCheckedGoods[dataGrid1.SelectedIndex].size = sizeModel.size;
+                ((ModGoods)cboSize.DataContext).size = sizeModel.size;
             }
         }
 
@@ -98,7 +98,7 @@ namespace photoMan.Windows
             SpecialCounterRecevieModel mcsr = cboSupica.SelectedItem as SpecialCounterRecevieModel;
             if (mcsr != null)
             {
-                ModGoods modgoods = listCheckedGoods[dataGrid1.SelectedIndex];
+                ModGoods modgoods = (ModGoods)cboSupica.DataContext;
                 List<SendproSidAndColorCoModel> SendproSidAndColorCoModelList = new List<SendproSidAndColorCoModel>();
                 SendproSidAndColorCoModel item = new SendproSidAndColorCoModel();
                 item.product_sid = modgoods.ProductSid;

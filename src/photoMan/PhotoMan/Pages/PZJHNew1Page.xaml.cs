@@ -206,6 +206,12 @@ namespace photoMan.Pages
         //商品清场
         private void btnEdite_Click(object sender, RoutedEventArgs e)
         {
+            if (dataGrid1.SelectedItems.Count < 1)
+            {
+                MessageWindow messageWin = new MessageWindow("请选择要清场的拍照计划！", "提示");
+                messageWin.Show();
+                return;
+            }
             PhotoPlan photoPlan = (PhotoPlan)dataGrid1.SelectedItem;
             SPPZQQWindow sppzClean = new SPPZQQWindow(photoPlan.PhotoPlanID,photoPlan.PhotoPlanTheme,photoPlan.ModStore.ShopID,photoPlan.ModStore.ShopName);
             sppzClean.ShowDialog();

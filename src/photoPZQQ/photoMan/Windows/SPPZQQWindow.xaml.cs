@@ -106,7 +106,7 @@ namespace photoMan.Windows
                     mod.id = goodsB.InsertGoods(mod).ToString();
                     listGrsAdd.Add(mod);
                     dataGrid2.ItemsSource = listGrsAdd;
-                    listModGoods.RemoveAll(t => t.isChecked);
+                    listModGoods.Remove(mod);
                     this.dataGrid1.Items.Refresh();
                     dataGrid2.Items.Refresh();
                 }
@@ -189,7 +189,14 @@ namespace photoMan.Windows
                 LoadingControl.Visibility = Visibility.Visible;
                 MainWindow.LoadingData1((obj, args) =>
                 {
-                    listModGoods = onLinePlanBll.SelectOnLineGoods(OnlinePlan, brandName, colorName, Sku);
+                    try
+                    {
+                        listModGoods = onLinePlanBll.SelectOnLineGoods(OnlinePlan, brandName, colorName, Sku);
+                    }
+                    catch (Exception)
+                    {
+                        this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() => new MessageWindow("查询失败", "警告").Show()));
+                    }
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                     {
                         this.dataGrid1.ItemsSource = listModGoods;//数据源
@@ -322,9 +329,9 @@ namespace photoMan.Windows
                                 string strProId = strGoodsProId.ToString().Substring(0, strGoodsProId.ToString().Length - 1);
                                 if (goodsB.DeteteGoodsByListID(strIds, strProId) > 0)
                                 {
-                                    listGrsAdd.RemoveAll(t => t.isChecked);
                                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                                     {
+                                        listGrsAdd.RemoveAll(t => listGoodsAdd.Contains(t));
                                         this.dataGrid2.Items.Refresh();
                                     }));                                
 
