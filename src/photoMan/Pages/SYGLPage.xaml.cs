@@ -113,7 +113,7 @@ namespace photoMan.Pages
                                    //加载透明度
                                    ddlAlpha.Text = curWaterMark.WaterMarkAlpha;
                                    //上传开启按钮状态
-                                   btnClose.IsEnabled = false;
+                                   btnOpen.IsEnabled = false;
                                    lblState.Content = "已开启";
                                }
                            }
@@ -152,7 +152,14 @@ namespace photoMan.Pages
                                            bitmap.StreamSource = new MemoryStream(bytes);
                                            bitmap.EndInit();
                                            WaterMark wm = listWaterMark.Where(t => t.LocaFileName.Substring(t.LocaFileName.LastIndexOf("/") + 1) == file.Name).FirstOrDefault();
-                                           listImgSource.Add(bitmap, wm);
+                                           if (wm != null)
+                                           {
+                                               listImgSource.Add(bitmap, wm);
+                                               if (wm == curWaterMark)
+                                               {
+                                                   ImgPic.Source = bitmap;
+                                               }
+                                           }
                                        }
                                    }
                                    ImageListItems.Items.Refresh();
@@ -322,7 +329,7 @@ namespace photoMan.Pages
                                                 listWaterMark.Add(wm);
 
 
-                                                BinaryReader Reader = new BinaryReader(File.Open(strUrl, FileMode.Open));
+                                                BinaryReader Reader = new BinaryReader(File.OpenRead(strUrl));
                                                 FileInfo fileInfo = new FileInfo(strUrl);
                                                 byte[] bytes = Reader.ReadBytes((int)fileInfo.Length);
                                                 Reader.Close();
@@ -358,7 +365,10 @@ namespace photoMan.Pages
                 }
             }
             catch (Exception ex)
-            { }
+            {
+                MessageWindow mw = new MessageWindow("水印图片上传失败！", "提示消息");
+                mw.Show();
+            }
         }
 
 

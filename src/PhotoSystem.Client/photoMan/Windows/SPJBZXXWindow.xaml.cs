@@ -77,7 +77,9 @@ namespace photoMan.Windows
 
         private void Button_Click_Upload(object sender, RoutedEventArgs e)
         {
-            new Thread(new ThreadStart(LodingDate)) { IsBackground = true }.Start();
+            Thread th = new Thread(new ThreadStart(LodingDate)) { IsBackground = true };
+            th.SetApartmentState(ApartmentState.STA);
+            th.Start();
         }
 
         private void LodingDate() {
@@ -94,15 +96,26 @@ namespace photoMan.Windows
                     this.IsEnabled = false;
                 }));
 
-                GetFtpInfo();
+                bool ftpInfo = false;
+                try
+                {
+                    GetFtpInfo();
+                    ftpInfo = true;
+                }
+                catch (Exception ex)
+                {
+                    DataHelper.LogHelper.WriteLog(typeof(SPJBZXXWindow), "获取FTP信息失败！原因：" + ex.Message);
+                }
 
 
                 List<string> ListFilePaths = new List<string>();
                 string newFileName = "1";
-                for (int i = 0; i < dlg.FileNames.Length; i++)
+                for (int i = 0; ftpInfo && i < dlg.FileNames.Length; i++)
                 {
-                    ListFilePaths.Add(dlg.FileNames[i]);
-                    FtpUtils.UpLoadFileFtp(FtpPath + "/JBZ/", FtpUserName, FtpUserPwd, "", dlg.FileNames[i], ref newFileName);
+                    if (FtpUtils.UpLoadFileFtp(FtpPath + "/JBZ/", FtpUserName, FtpUserPwd, "", dlg.FileNames[i], ref newFileName))
+                    {
+                        ListFilePaths.Add(dlg.FileNames[i]);
+                    }
                 }
 
                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new ThreadStart(delegate
@@ -114,7 +127,7 @@ namespace photoMan.Windows
                     }
                     this.IsEnabled = true;
                     LodingBorder.Visibility = Visibility.Hidden;
-                    MessageWindow messageWindow = new MessageWindow("上传成功!", "提示");
+                    MessageWindow messageWindow = new MessageWindow(ListFilePaths.Count > 0 ? "上传成功!" : "上传失败!", "提示");
                     messageWindow.Show();
                 }));
             }

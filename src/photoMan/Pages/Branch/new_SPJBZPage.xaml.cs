@@ -142,6 +142,7 @@ namespace photoMan.Pages
             ImgFolder = ((photoModel.GoodsRecevieServiceModel)dataGrid1.SelectedItem).product_sid + "_" + ((photoModel.GoodsRecevieServiceModel)dataGrid1.SelectedItem).colorCode;
             Thread th = new Thread(new ThreadStart(LodingDate));
             th.IsBackground = true;
+            th.SetApartmentState(ApartmentState.STA);
             th.Start();
         }
         #endregion
@@ -210,13 +211,14 @@ namespace photoMan.Pages
                     btnImg.IsEnabled = true;
                 }));
                 photoModel.GoodsRecevieServiceModel grsm = null;
-                this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(()=> {
+                this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(()=> {
                     grsm = (photoModel.GoodsRecevieServiceModel)dataGrid1.SelectedItem;
                     this.LodingBorder.Visibility = Visibility.Visible;
                     Loading.ChengeInfo("正在上传...");
                     this.IsEnabled = false;
                 }));
                 int i = 0;
+                int uploaded = 0;
                 foreach (string file in openFileDialog1.FileNames)
                 {
                     i += 1;
@@ -234,7 +236,11 @@ namespace photoMan.Pages
                     {
                         string newFileName = i.ToString();
                         string Route = DateTime.Now.ToString("yyyyMMdd") + "/" + ImgFolder + "/finepacking/";
-                        FtpUtils.UpLoadFileFtp(FtpPath + Route, FtpUserName, FtpUserPwd, "", file, ref newFileName);
+                        if (!FtpUtils.UpLoadFileFtp(FtpPath + Route, FtpUserName, FtpUserPwd, "", file, ref newFileName))
+                        {
+                            continue;
+                        }
+                        uploaded++;
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                         {
                             Editor.InsertHtmlImage(url + Route + newFileName);
@@ -247,7 +253,7 @@ namespace photoMan.Pages
                         Pic.PictureLocation = "catalog/" + Route;
                         Pic.LogicalAddress = "catalog/" + Route + newFileName;
                         Pic.UploadDate = DateTime.Now.ToString("yyyy-MM-dd");
-                        Pic.UploadTime = DateTime.Now.ToString("yyyyy-MM-dd HH:mm:ss");
+                        Pic.UploadTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                         Pic.UploadUser = CommonWayClass.modLoginInfor.LoginName;
                         Pic.PcmSid = "";
                         Pic.colorCode = grsm.colorCode;
@@ -258,7 +264,7 @@ namespace photoMan.Pages
                 }
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                 {
-                    MessageWindow message = new MessageWindow("上传成功!", "提示");
+                    MessageWindow message = uploaded == i ? new MessageWindow("上传成功!", "提示") : new ErrorMessageWindow((i - uploaded) + "张图片上传失败！", "提示");
                     message.Show();
                     this.IsEnabled = true;
                     this.LodingBorder.Visibility = Visibility.Hidden;

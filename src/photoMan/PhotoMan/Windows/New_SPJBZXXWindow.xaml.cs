@@ -151,7 +151,9 @@ namespace photoMan.Windows
             }
             btnImg.IsEnabled = false;
             ImgFolder = ((GoodsRecevieServiceModel)dataGrid1.SelectedItem).product_sid;
-            new Thread(LodingDate) { IsBackground = true }.Start();
+            Thread th = new Thread(LodingDate) { IsBackground = true };
+            th.SetApartmentState(ApartmentState.STA);
+            th.Start();
         }
         /// <summary>
         /// 查询
@@ -241,13 +243,14 @@ namespace photoMan.Windows
                 }));
 
                 GoodsRecevieServiceModel grsm = null;
-                this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (ThreadStart)(delegate()
+                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, (ThreadStart)(delegate()
                 {
                     grsm = (GoodsRecevieServiceModel)dataGrid1.SelectedItem;
                     this.LodingBorder.Visibility = Visibility.Visible;
                     this.IsEnabled = false;
                 }));
                 int i = 0;
+                int uploaded = 0;
                 foreach (string item in dialog.FileNames)
                 {
                     i++;
@@ -268,6 +271,7 @@ namespace photoMan.Windows
 
                     if (flag.Equals(true))
                     {
+                        uploaded++;
                         FileInfo fileInfo = new FileInfo(item);
                         Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (ThreadStart)(() =>
                             {
@@ -296,7 +300,7 @@ namespace photoMan.Windows
 
                 Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, (ThreadStart)(() =>
                 {
-                    MessageWindow w = new MessageWindow("上传成功!", "提示");
+                    MessageWindow w = uploaded == i ? new MessageWindow("上传成功!", "提示") : new ErrorMessageWindow((i - uploaded) + "张图片上传失败！", "提示");
                     w.Show();
                     this.LodingBorder.Visibility = Visibility.Hidden;
                     this.IsEnabled = true;
