@@ -164,7 +164,7 @@ namespace photoMan.Tests
         }
 
         [Fact]
-        public void ReceivedAndGivenUpGoodsReadBackWithTheirStates()
+        public void ReceivedAndGivenUpGoodsReadBackWithTheirStatesOnTheirOwnBorrowOrderOnly()
         {
             PhotoPlan plan = NewPlan("2031/06/02 10:00:00");
             foreach (ModGoods goods in OnlineGoods(Dress, Tee))
@@ -172,6 +172,7 @@ namespace photoMan.Tests
                 AddToPlan(plan, goods);
             }
             string borrowId = Publish(plan).Values.Single();
+            string otherBorrowId = Publish(plan).Values.Single();
             BorrowDetialsBLL detailBll = new BorrowDetialsBLL();
             List<BorrowDetails> details = detailBll.GetBorrowDetialInfo(borrowId);
 
@@ -181,25 +182,7 @@ namespace photoMan.Tests
             List<BorrowDetails> read = detailBll.GetBorrowDetialInfo(borrowId);
             Assert.Equal(("已收货", ""), (read[0].BorrowStatues, read[0].GiveUpTakePhoto));
             Assert.Equal(("已弃拍", "样衣破损"), (read[1].BorrowStatues, read[1].GiveUpTakePhoto));
-        }
-
-        [Fact]
-        public void ReceivingAndGivingUpOnOneBorrowOrderLeaveTheGoodsOnAnotherOrder()
-        {
-            PhotoPlan plan = NewPlan("2031/06/03 10:00:00");
-            foreach (ModGoods goods in OnlineGoods(Dress, Tee))
-            {
-                AddToPlan(plan, goods);
-            }
-            string first = Publish(plan).Values.Single();
-            string second = Publish(plan).Values.Single();
-            BorrowDetialsBLL detailBll = new BorrowDetialsBLL();
-            List<BorrowDetails> details = detailBll.GetBorrowDetialInfo(first);
-
-            detailBll.ProductReceiveMark(first, details[0].ProductID);
-            detailBll.GiveUpTakePhoto(new BorrowDetails { BorrowID = first, ProductID = details[1].ProductID, GiveUpTakePhoto = "样衣破损" });
-
-            Assert.Equal(new[] { ("1", ""), ("1", "") }, detailBll.GetBorrowDetialInfo(second).Select(t => (t.BorrowStatues, t.GiveUpTakePhoto)));
+            Assert.Equal(new[] { ("1", ""), ("1", "") }, detailBll.GetBorrowDetialInfo(otherBorrowId).Select(t => (t.BorrowStatues, t.GiveUpTakePhoto)));
         }
 
         [Fact]
