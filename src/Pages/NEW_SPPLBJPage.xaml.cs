@@ -172,8 +172,8 @@ namespace photoMan.Pages
                     #region 获取数据后加载方法
                     try
                     {
-                        var aa = from item in listGrs.data orderby item.sellingStatus select item;
-                        dataGrid1.ItemsSource = aa;
+                        var sortedGoods = from item in listGrs.data orderby item.sellingStatus select item;
+                        dataGrid1.ItemsSource = sortedGoods;
                         Button_Click_GiveUp(null, null);
                         if (listGrs.data != null && listGrs.data.Count > 0)
                         {
@@ -256,10 +256,10 @@ namespace photoMan.Pages
                                     gsModel.colorCode = gsm.colorCode;
                                     gsModel.channelCategory = listChannel;//先查询展示分类，然后点击按钮，搜索商品的时候，上传到后台
                                     Thread.Sleep(100);
-                                    string javaScriptSerializer = Json.JsonSerializerBySingleData(gsModel);
-                                    javaScriptSerializer = javaScriptSerializer.Replace("\"operaterNum\":null,\"operaterTime\":null,", "");
+                                    string goodsJson = Json.JsonSerializerBySingleData(gsModel);
+                                    goodsJson = goodsJson.Replace("\"operaterNum\":null,\"operaterTime\":null,", "");
                                     string postIp = ConfigurationManager.AppSettings["GeProductEdit"];
-                                    resultService = wsbll.SendGoodsInfo(postIp, javaScriptSerializer);
+                                    resultService = wsbll.SendGoodsInfo(postIp, goodsJson);
                                     #endregion
 
                                     if (resultService.success == "true")
@@ -273,14 +273,14 @@ namespace photoMan.Pages
                                         deletList.Add(deletGoods);
                                         string deletIp = ConfigurationManager.AppSettings["DeleteGoods"];
                                         string deletJson = Json.JsonSerializerBySingleData(deletList);
-                                        var result1=wsbll.DeleteGoodsInfo(deletIp, deletJson);
+                                        var deleteResult=wsbll.DeleteGoodsInfo(deletIp, deletJson);
                                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                                         {
-                                            if (result1.success != "true")
+                                            if (deleteResult.success != "true")
                                             {
-                                                ErrorMessageWindow errWin = new ErrorMessageWindow("更新拍照状态失败！" + result1.data.errorMsg, "提示！");
+                                                ErrorMessageWindow errWin = new ErrorMessageWindow("更新拍照状态失败！" + deleteResult.data.errorMsg, "提示！");
                                                 errWin.Show();
-                                                DataHelper.LogHelper.WriteLog(typeof(NEW_SPPLBJPage), result1.data.errorMsg);
+                                                DataHelper.LogHelper.WriteLog(typeof(NEW_SPPLBJPage), deleteResult.data.errorMsg);
                                             }
                                             else
                                             {
@@ -822,12 +822,12 @@ namespace photoMan.Pages
                     {
                         string shelvesJson = Json.JsonSerializerBySingleData(listShelves);
                         string shelvesIp = ConfigurationManager.AppSettings["Shelves"];
-                        var result2 = wsbll.Shelves(shelvesIp, shelvesJson);
+                        var shelvesResult = wsbll.Shelves(shelvesIp, shelvesJson);
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() => {
-                            if (result2.data.Count > 0)
+                            if (shelvesResult.data.Count > 0)
                             {
                                 string str = "";
-                                foreach (string sp in result2.data)
+                                foreach (string sp in shelvesResult.data)
                                 {
                                     str = str + sp + "\r\n";
                                 }
@@ -889,23 +889,23 @@ namespace photoMan.Pages
 
         private void CheckBox_Unchecked_1(object sender, RoutedEventArgs e)
         {
-            var bo = false;
-            var b = false;
+            var hasShelved = false;
+            var hasChecked = false;
             foreach (var item in dataGrid1.Items)
             {
                 GoodsRecevieServiceModel gsm = (GoodsRecevieServiceModel)item;
                 if (gsm.isChecked == true && gsm.sellingStatus == "已上架")
                 {
                     this.btnShevels.IsEnabled = false;
-                    bo = true;
+                    hasShelved = true;
                     break;
                 }
                 if (gsm.isChecked == true)
                 {
-                    b = true;
+                    hasChecked = true;
                 }
             }
-            if (bo == false && b == true)
+            if (hasShelved == false && hasChecked == true)
             {
                 this.btnShevels.IsEnabled = true;
             }

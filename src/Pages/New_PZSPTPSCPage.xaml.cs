@@ -1259,15 +1259,15 @@ namespace photoMan.Pages
         {
             try
             {
-                FtpWebRequest R = (FtpWebRequest)WebRequest.Create(IP);
-                R.Credentials = new NetworkCredential(UserName, UserPass);
-                R.Proxy = null;
-                R.KeepAlive = false;
-                R.Method = WebRequestMethods.Ftp.MakeDirectory;
-                R.UseBinary = true;
+                FtpWebRequest request = (FtpWebRequest)WebRequest.Create(IP);
+                request.Credentials = new NetworkCredential(UserName, UserPass);
+                request.Proxy = null;
+                request.KeepAlive = false;
+                request.Method = WebRequestMethods.Ftp.MakeDirectory;
+                request.UseBinary = true;
 
-                FtpWebResponse O = R.GetResponse() as FtpWebResponse;
-                O.Close();
+                FtpWebResponse response = request.GetResponse() as FtpWebResponse;
+                response.Close();
                 return true;
             }
             catch

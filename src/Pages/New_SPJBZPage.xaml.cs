@@ -223,8 +223,8 @@ namespace photoMan.Pages
                 {
                     i += 1;
                     FileInfo fileSize = new FileInfo(file);
-                    long num = fileSize.Length / 1024;
-                    if (num > 1024)
+                    long sizeKb = fileSize.Length / 1024;
+                    if (sizeKb > 1024)
                     {
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(() =>
                         {

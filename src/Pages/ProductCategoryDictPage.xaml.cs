@@ -185,12 +185,12 @@ namespace photoMan.Pages
         {
             try
             {
-                var searchStatus = new { postIp = ConfigurationManager.AppSettings["GetProductCategoryURL"] };
+                var settings = new { postIp = ConfigurationManager.AppSettings["GetProductCategoryURL"] };
                 lstAttribute.Clear();
                 MainWindow.LoadingData(delegate
                 {
                     //获取风格下的属性
-                    lstAttribute = wsbll.GetAttributeCateGory(searchStatus.postIp, new AttributeCateGory_Input() { categorySid = cateGoryCode });
+                    lstAttribute = wsbll.GetAttributeCateGory(settings.postIp, new AttributeCateGory_Input() { categorySid = cateGoryCode });
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate { dat.BindData(lstAttribute, atri); }));
                 }, "正在查询,请稍候...");
             }
@@ -206,45 +206,45 @@ namespace photoMan.Pages
     public class DataGridViewModel : System.ComponentModel.INotifyPropertyChanged
     {
         #region Fields
-        private ObservableCollection<IndustryInfo> temperatureCollection;
+        private ObservableCollection<IndustryInfo> industryCollection;
 
-        private ObservableCollection<IndustryAttribute> temperatureCollectionDeatil;
+        private ObservableCollection<IndustryAttribute> industryCollectionDeatil;
 
         #endregion
         #region Constructor
         public DataGridViewModel()
         {
-            this.TemperatureCollection = new ObservableCollection<IndustryInfo>();
-            temperatureCollectionDeatil = new ObservableCollection<IndustryAttribute>();
+            this.IndustryCollection = new ObservableCollection<IndustryInfo>();
+            industryCollectionDeatil = new ObservableCollection<IndustryAttribute>();
         }
         #endregion
 
         #region Public properties
-        public ObservableCollection<IndustryInfo> TemperatureCollection
+        public ObservableCollection<IndustryInfo> IndustryCollection
         {
             get
             {
-                return this.temperatureCollection;
+                return this.industryCollection;
             }
 
             set
             {
-                this.temperatureCollection = value;
-                this.RaisePropertyChanged("TemperatureCollection");
+                this.industryCollection = value;
+                this.RaisePropertyChanged("IndustryCollection");
             }
         }
 
-        public ObservableCollection<IndustryAttribute> TemperatureCollectionDeatil
+        public ObservableCollection<IndustryAttribute> IndustryCollectionDeatil
         {
             get
             {
-                return this.temperatureCollectionDeatil;
+                return this.industryCollectionDeatil;
             }
 
             set
             {
-                this.temperatureCollectionDeatil = value;
-                this.RaisePropertyChanged("TemperatureCollectionDeatil");
+                this.industryCollectionDeatil = value;
+                this.RaisePropertyChanged("IndustryCollectionDeatil");
             }
         }
         #endregion
@@ -257,15 +257,15 @@ namespace photoMan.Pages
         /// <param name="atri"></param>
         public void BindData(List<AttributeCateGory> lstAttribute, AttributeCateGory atri)
         {
-            this.TemperatureCollection.Clear();
+            this.IndustryCollection.Clear();
             foreach (AttributeCateGory item in lstAttribute)
             {
-                this.temperatureCollectionDeatil = new ObservableCollection<IndustryAttribute>();
+                this.industryCollectionDeatil = new ObservableCollection<IndustryAttribute>();
                 for (int i = 0; i < item.attr.Count; i++)
                 {
-                    this.temperatureCollectionDeatil.Add(new IndustryAttribute(item.attr[i].code, item.attr[i].name, item.name, atri.name));
+                    this.industryCollectionDeatil.Add(new IndustryAttribute(item.attr[i].code, item.attr[i].name, item.name, atri.name));
                 }
-                this.TemperatureCollection.Add(new IndustryInfo(item.code, item.name, atri.code, atri.name) { Description = this.temperatureCollectionDeatil });
+                this.IndustryCollection.Add(new IndustryInfo(item.code, item.name, atri.code, atri.name) { Description = this.industryCollectionDeatil });
             }
         }
         #endregion

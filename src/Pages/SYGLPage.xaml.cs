@@ -56,11 +56,11 @@ namespace photoMan.Pages
             ftpFactory.ftpUserID = WaterMarkFtpUserName;
             ftpFactory.ftpPassword = WaterMarkFtpUserPwd;
             string ftpPath = "ftp://" + WaterMarkFtpPath;
-            bool B = false;
+            bool downloaded = false;
 
             MainWindow.LoadingData(delegate(object obj, EventArgs args)
             {
-                B = ftpFactory.DownloadDirectory(ftpPath, "WaterMark", AppDomain.CurrentDomain.BaseDirectory);
+                downloaded = ftpFactory.DownloadDirectory(ftpPath, "WaterMark", AppDomain.CurrentDomain.BaseDirectory);
                 listWaterMark = WMB.GetPhotoWaterMarkList(string.Empty);
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal,
                        new ThreadStart(delegate

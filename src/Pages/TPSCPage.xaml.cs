@@ -200,7 +200,7 @@ namespace photoMan.Pages
                         BorderBrush = new SolidColorBrush(Colors.DarkGray),
                         Margin = new Thickness(3, 8, 3, 8)
                     };
-                    listBoxItem.MouseDoubleClick += (param0, param1) =>
+                    listBoxItem.MouseDoubleClick += (s, args) =>
                     {
                         ShowPhoto(false);
                     };

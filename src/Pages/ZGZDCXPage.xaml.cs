@@ -63,10 +63,10 @@ namespace photoMan.Pages
             List<ModCounter> lstCounter = new List<ModCounter>();
 
             counter_input.code = txt_counterCode.Text.Trim();
-            ModOrgStruct selectCounter = comb_storeList.SelectedItem as ModOrgStruct;
-            if (selectCounter == null)
+            ModOrgStruct selectStore = comb_storeList.SelectedItem as ModOrgStruct;
+            if (selectStore == null)
                 return;
-            counter_input.storeCode = selectCounter.code;
+            counter_input.storeCode = selectStore.code;
             counter_input.name = txt_counterName.Text.Trim();
             MainWindow.LoadingData(delegate 
             {

@@ -107,8 +107,8 @@ namespace photoMan.Windows
                 item.storeCode = storeCode;
                 SendproSidAndColorCoModelList.Add(item);
                 string sizeApiPath = ConfigurationManager.AppSettings["GetSize"];
-                string modakdj = Json.JsonSerializerBySingleData<List<SendproSidAndColorCoModel>>(SendproSidAndColorCoModelList);
-                SizeServiceReturnModel sizeMoles=  wsbll.GetModSize(sizeApiPath, modakdj);
+                string strData = Json.JsonSerializerBySingleData<List<SendproSidAndColorCoModel>>(SendproSidAndColorCoModelList);
+                SizeServiceReturnModel sizeMoles=  wsbll.GetModSize(sizeApiPath, strData);
                 modgoods.specialCounterName = mcsr.specialCounterName;
                 modgoods.specialCounterCode = mcsr.specialCounterCode;
                 modgoods.level = mcsr.levelss;

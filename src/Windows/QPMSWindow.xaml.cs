@@ -14,10 +14,10 @@ namespace photoMan.Windows
     public partial class QPMSWindow : Window
     {
         private string GiveUpReason = string.Empty;
-        public QPMSWindow(string giveUpReason)
+        public QPMSWindow(string productName)
         {
             InitializeComponent();
-            txtTitle.Text = giveUpReason;
+            txtTitle.Text = productName;
         }
 
         private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

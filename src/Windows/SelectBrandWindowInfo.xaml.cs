@@ -65,8 +65,8 @@ namespace photoMan.Windows
          string bandName=txt_BandName.Text;
 
 
-            this.seleBandList = CommonWayClass.listBrand.Where(score => (score.name.ToLower().Contains(bandName.ToLower()) || bandName.Trim() == "") &&
-                (score.code.Contains(bandCode) || bandCode.Trim()=="")).ToList();
+            this.seleBandList = CommonWayClass.listBrand.Where(brand => (brand.name.ToLower().Contains(bandName.ToLower()) || bandName.Trim() == "") &&
+                (brand.code.Contains(bandCode) || bandCode.Trim()=="")).ToList();
 
             this.dataGrid1.ItemsSource = this.seleBandList;
             returnBand = null;
