@@ -96,9 +96,9 @@ namespace photoMan.Pages
                 {
                     return child as FrameworkElement;
                 }
-                FrameworkElement obj = GetTemplateChildByName(child, name);
-                if (obj != null)
-                    return obj;
+                FrameworkElement match = GetTemplateChildByName(child, name);
+                if (match != null)
+                    return match;
             }
             return null;
         }
@@ -118,16 +118,15 @@ namespace photoMan.Pages
 
             Visual gridVisual = VisualTreeHelper.GetChild(firstChildVisual, 0) as Grid;
 
-            Visual button = VisualTreeHelper.GetChild(gridVisual, 0) as Button;
+            Button selectButton = VisualTreeHelper.GetChild(gridVisual, 0) as Button;
             //Select_button  
-            if (button != null)
+            if (selectButton != null)
             {
-                Button selectButton = (Button)button;
                 // clear datagrid select row status  
-                if ((selectButton).Command != null && (selectButton).Command == DataGrid.SelectAllCommand)
+                if (selectButton.Command != null && selectButton.Command == DataGrid.SelectAllCommand)
                 {
-                    (selectButton).IsEnabled = false;
-                    (selectButton).Opacity = 0;
+                    selectButton.IsEnabled = false;
+                    selectButton.Opacity = 0;
                 }
             }
         }

@@ -267,9 +267,8 @@ namespace photoMan.Windows
                     }
                     string newFileName = i.ToString() + "10000";
                     string Route = "catalog/" + ImgFolder + "/";
-                    bool flag = FtpUtils.UpLoadFileFtp(FtpPath + Route, FtpUserName, FtpUserPwd, ImgFolder, item, ref newFileName);
 
-                    if (flag.Equals(true))
+                    if (FtpUtils.UpLoadFileFtp(FtpPath + Route, FtpUserName, FtpUserPwd, ImgFolder, item, ref newFileName))
                     {
                         uploaded++;
                         FileInfo fileInfo = new FileInfo(item);
